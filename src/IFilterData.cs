@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IFilterData
+{
+
+    public bool Test(GameObject gameObject);
+}

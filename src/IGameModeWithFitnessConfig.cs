@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IGameModeWithFitnessConfig
+{
+    
+    public FitnessManagerConfigData fitnessManagerConfigData { get; set; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IGameModeWithSpawnables 
+{
+    public int maxBotCount { get; set; }
+}

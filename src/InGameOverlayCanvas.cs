@@ -1,0 +1,14 @@
+using UnityEngine;
+using Ricimi;
+
+public class InGameOverlayCanvas : MonoBehaviour
+{
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MiniMapCamera : MonoBehaviour {
+
+    public Player player;
+
+	void Start () {
+	
+	}
+}

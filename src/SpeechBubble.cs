@@ -1,0 +1,99 @@
+/*
+ * Shows a bubble over a target object, with a symbol chosen by pitch, and follows the target while
+ * fading until its lifetime runs out. Setup chooses the symbol and the target, Update moves and
+ * fades both sprites, and Restart refills the lifetime for reuse.
+ */
+using UnityEngine;
+
+public class SpeechBubble : CTBaseMonoBehavior
+{
+    public const float MAX_LIFESPAN = 3.0f;
+
+    protected GameObject attachedGameObject;
+    public SpriteRenderer symbolSprite;
+    public SpriteRenderer bubbleSprite;
+    public Sprite sprite0;
+    public Sprite sprite1;
+    public Sprite sprite2;
+    public Sprite sprite3;
+    public Sprite sprite4;
+    public Sprite sprite5;
+    public Sprite sprite6;
+    public Sprite sprite7;
+
+    public float secondsToLive = 3;
+
+    private void Start()
+    {
+    }
+
+    public override string _class_name { get { return "SpeechBubble"; } }
+
+    public void Setup(GameObject _attachedGameObject, int pitch)
+    {
+        this.attachedGameObject = _attachedGameObject;
+        Sprite _sprite = null;
+        // Pitches 0 to 7 map to sprite0 through sprite7; any other value leaves the symbol empty.
+        switch (pitch)
+        {
+            case 0:
+                _sprite = sprite0;
+                break;
+            case 1:
+                _sprite = sprite1;
+                break;
+            case 2:
+                _sprite = sprite2;
+                break;
+            case 3:
+                _sprite = sprite3;
+                break;
+            case 4:
+                _sprite = sprite4;
+                break;
+            case 5:
+                _sprite = sprite5;
+                break;
+            case 6:
+                _sprite = sprite6;
+                break;
+            case 7:
+                _sprite = sprite7;
+                break;
+        }
+        symbolSprite.sprite = _sprite;
+    }
+
+    protected void Update()
+    {
+        if (this.attachedGameObject == null)
+        {
+            return;
+        }
+        this.transform.position = attachedGameObject.transform.position;
+
+        // Subtracts the fixed timestep once per rendered frame. At Unity's default step of 0.02,
+        // 150 frames use up three seconds.
+        secondsToLive -= Time.fixedDeltaTime;
+        if (secondsToLive <= 0)
+        {
+            attachedGameObject = null;
+            this.gameObject.SetActive(false);
+        }
+
+        // Alpha is the remaining fraction of MAX_LIFESPAN, so 1.5 seconds left gives 0.5. This
+        // still runs on the frame the bubble deactivates.
+        Color color = symbolSprite.color;
+        color.a = secondsToLive / MAX_LIFESPAN;
+        symbolSprite.color = color;
+        bubbleSprite.color = color;
+    }
+
+    public override void Restart()
+    {
+        base.Restart();
+        this.secondsToLive = MAX_LIFESPAN;
+    }
+
+
+}

@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TrainingRoomListPanel : MonoBehaviour
+{
+    public Ricimi.BasicButton closeButton;
+    public Ricimi.BasicButton trainingRoomNewButton;
+    public Button trainingRoomImportButton;
+    public GameObject prefab;
+    public Transform contentPanel;
+    public Text infoText;
+    public InputField fileLocInputField;
+    public List<TrainingRoomSingleButton> trainingRoomSingleButtons = new List<TrainingRoomSingleButton>();
+
+    void Start()
+    {
+        trainingRoomNewButton.onClicked.AddListener(TrainingRoomNewButtonClickEvent);
+        trainingRoomImportButton.onClick.AddListener(TrainingRoomImportButtonClickEvent);
+        closeButton.onClicked.AddListener(CloseButtonClickEvent);
+    }
+
+    void CloseButtonClickEvent() {
+        GameManager.instance.menuManager.HideAllMenues();
+        GameManager.instance.menuManager.mainMenuPanel.Show();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+
+    void TrainingRoomNewButtonClickEvent() {
+        GameManager.instance.menuManager.ShowTrainingRoomEdit(null);
+    }
+
+    void TrainingRoomImportButtonClickEvent() {
+        infoText.color = Color.white;
+        var fileLoc = fileLocInputField.text;
+        if (fileLoc.Length == 0)
+        {
+            infoText.text = "Failed to import file. Path is messed up";
+            infoText.color = Color.red;
+            return;
+        }
+
+        if (!System.IO.File.Exists(fileLoc))
+        {
+            infoText.text = "Failed to import file. File doesn't exist";
+            infoText.color = Color.red;
+            return;
+        }
+
+
+        var trainingRoomToBeImported = TrainingRoomData.LoadFromLocal(fileLoc, false);
+        if (trainingRoomToBeImported == null)
+        {
+            infoText.text = "Failed to import file. JSON parse failed";
+            infoText.color = Color.red;
+            return;
+        }
+
+        trainingRoomToBeImported.fileLoc = Application.persistentDataPath + "/save_data/" + trainingRoomToBeImported.name;
+
+        trainingRoomToBeImported.Save();
+
+        var trainingRoom = new ChaosTrainerData.TrainingRoomBasicData(trainingRoomToBeImported.name);
+        trainingRoom.fileLoc = trainingRoomToBeImported.fileLoc;
+        trainingRoom.name = trainingRoomToBeImported.name;
+
+        GameManager.instance.chaosTrainerData.trainingRooms.Add(trainingRoom);
+        GameManager.instance.chaosTrainerData.Save();
+
+        infoText.text = "Successfully Imported: " + trainingRoomToBeImported.name;
+        this.Show();
+    }
+
+
+
+
+    public void Show() { 
+        this.gameObject.SetActive(true);
+
+        foreach (TrainingRoomSingleButton t in trainingRoomSingleButtons) {
+            if (t != null) {
+                Destroy(t.gameObject);
+                Destroy(t);
+            }
+        }
+        trainingRoomSingleButtons.Clear();
+
+
+        for (int i = 0; i < GameManager.instance.chaosTrainerData.trainingRooms.Count; i++)
+        {
+            GameObject g = Instantiate(prefab);
+            g.transform.SetParent(null);
+            g.SetActive(true);
+            g.transform.SetParent(contentPanel, false);
+
+            TrainingRoomSingleButton t = g.GetComponent<TrainingRoomSingleButton>();
+            t.Setup(GameManager.instance.chaosTrainerData.trainingRooms[i], this);
+            trainingRoomSingleButtons.Add(t);
+            t.onTrainingRoomSelected.AddListener(SelectTrainingRoom);
+        }
+    }
+
+
+    public void SelectTrainingRoom(ChaosTrainerData.TrainingRoomBasicData trainingRoomBasicData, TrainingRoomSingleButton trainingRoomSingleButton) {
+        GameManager.instance.SetTrainingRoom(trainingRoomBasicData);
+        GameManager.instance.menuManager.HideAllMenues();
+        GameManager.instance.menuManager.trainingRoomRunPanel.Show();
+    }
+}
