@@ -59,6 +59,7 @@ public class BotDetailPanel : MonoBehaviour
 		this.saveBotButton.onClicked.AddListener( SaveBotButtonClickEvent );
 		this.cinematicButton.onClicked.AddListener( CinematicButtonClickEvent );
 		this.botSpeciesButton.onClicked.AddListener( BotSpeciesButtonClickEvent );
+		this.viewTileMemoryButton.onClicked.AddListener( ViewTileMemoryButtonClickEvent );
 	}
 
     void CinematicButtonClickEvent(){

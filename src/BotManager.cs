@@ -205,7 +205,7 @@ public class BotManager : MonoBehaviour
         else
         {
             brainMakerAction = new BrainMaker.Action();
-            NNetData parentNNetData = parentBotController.nNet.GetSerializer();
+            NNetData.NNetSerializer parentNNetData = parentBotController.nNet.GetSerializer();
             // The child's id uses the parent's generation plus one; a parent at generation 3 with
             // botCount 12 yields "bot_4_12".
             string id = "bot_" + (parentBotController.nNet.generation + 1) + "_" + botCount;

@@ -24,6 +24,7 @@ public class TrainBasicMainMenuBarLeftPanel : CTUIBase
         trainingRoomLoadStateButton.onClicked.AddListener(this.TrainingRoomLoadStateButtonClickEvent);
         speciesStatsShowButton.onClicked.AddListener(this.SpeciesStatsShowButtonClickEvent);
         trainingRoomSettingsButton.onClicked.AddListener(this.TrainingRoomSettingsButtonClickEvent);
+        trainingRoomResultsButton.onClicked.AddListener(this.TrainingRoomResultsButtonEvent);
         exitButton.onClicked.AddListener(this.ExitButtonClickEvent);
         fitnessManagerSettingsButton.onClicked.AddListener(this.FitnessManagerSettingsButtonClickEvent);
         brainMakerSettingsButton.onClicked.AddListener(this.BrainMakerSettingsButtonClickEvent);

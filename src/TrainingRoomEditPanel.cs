@@ -32,7 +32,7 @@ public class TrainingRoomEditPanel : MonoBehaviour
         string rgx_txt = Regex.Replace(input_field_text, "[^a-zA-Z0-9 -]", string.Empty);
 
         if(GameManager.instance.trainingRoomData == null)
-            GameManager.instance.trainingRoomData = GameManager.instance.chaosTrainerData.CreateTraingingRoom(rgx_txt, input_field_text);
+            SetupTemplate(GameManager.instance.trainingRoomData = GameManager.instance.chaosTrainerData.CreateTraingingRoom(rgx_txt, input_field_text));
         else
             GameManager.instance.trainingRoomData.name = input_field_text;
 
