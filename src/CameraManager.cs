@@ -33,8 +33,10 @@ public class CameraManager : MonoBehaviour
         FollowPlayer(player, "FOLLOW");
     }
 
+    // The mini-map and network-view cameras (other modes) are not in this scene; only FOLLOW moves the main camera.
     public void FollowPlayer(Player player, string mode)
     {
+        if (mode != "FOLLOW") return;
         followPlayer = player;
         followMode = player == null ? null : mode;
     }

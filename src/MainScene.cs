@@ -134,6 +134,8 @@ public static class MainScene
         foreach (MonoBehaviour behaviour in canvas.GetComponentsInChildren<MonoBehaviour>(true)) {
             if (behaviour.GetType().Assembly == typeof(MainScene).Assembly) Fill(behaviour, false);
         }
+        menuManager.trainingRoomResultsPanel.botListScrollView.destroyOnDeath = false;
+        menuManager.speciesDetailPanel.botListScrollView.destroyOnDeath = false;
         foreach (Transform panel in canvas.transform) {
             panel.gameObject.SetActive(panel.GetComponent<MainMenuPanel>() != null);
         }

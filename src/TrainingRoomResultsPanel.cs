@@ -22,8 +22,8 @@ public class TrainingRoomResultsPanel : MonoBehaviour
         // Get botControllers from leader board
         // Setup BotList
         gameMode = GameManager.instance.gameMode as TrainBasicGameMode;
-        SetupBotList();
         this.gameObject.SetActive(true);
+        SetupBotList();
     }
 
     public void SetupBotList() {

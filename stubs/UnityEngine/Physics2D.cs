@@ -159,7 +159,6 @@ namespace UnityEngine
         sealed class Contact { internal Collider2D a, b; internal bool trigger; }
         static Dictionary<long, Contact> contacts = new Dictionary<long, Contact>(), next = new Dictionary<long, Contact>();
         static int mark;
-       
 
         internal static void Reset()
         {
