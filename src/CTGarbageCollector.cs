@@ -8,15 +8,6 @@ public class CTGarbageCollector
     public void RegisterNewObject(string className) { Add(className, 1); }
     public void DeregisterObject(string className) { Add(className, -1); }
 
-    public int GetCount(string className)
-    {
-        lock (counts)
-        {
-            int count;
-            return className != null && counts.TryGetValue(className, out count) ? count : 0;
-        }
-    }
-
     private void Add(string className, int change)
     {
         if (className == null)

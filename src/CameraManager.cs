@@ -8,7 +8,6 @@ public class CameraManager : MonoBehaviour
     public bool zoomingEnabled = true;
     public UnityEvent onZoomChange = new UnityEvent();
     public Player followPlayer;
-    public string followMode;
 
     void Awake()
     {
@@ -38,7 +37,6 @@ public class CameraManager : MonoBehaviour
     {
         if (mode != "FOLLOW") return;
         followPlayer = player;
-        followMode = player == null ? null : mode;
     }
 
     public void OnZoomChange(UnityAction action)

@@ -40,7 +40,7 @@ public class CanSeeInput : InputNeuron
         foreach (CTBaseObservableGameObject observable in eye.PolyHits())
         {
             if (observable._class_name != targetClass) continue;
-            float value = attributeId == CAN_SEE ? 1f : observable.OnObserve(attributeId, (Player)bot.entity);
+            float value = attributeId == CAN_SEE ? 1f : observable.OnObserve(attributeId, bot.entity);
             if (!found || value > _lastValue) _lastValue = value;
             found = true;
         }

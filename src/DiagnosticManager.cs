@@ -19,14 +19,11 @@ public class DiagnosticManager : MonoBehaviour
     public NNetDebugData DebugNNet(NNet nNet)
     {
         NNetDebugData data = new NNetDebugData();
-        foreach (BaseNeuron neuron in nNet.neurons.Values)
+        foreach (NeuronDep neuronDep in nNet.GetNeuronDeps())
         {
-            foreach (NeuronDep neuronDep in neuron.dependencies)
-            {
-                data.totalGenomeCount++;
-                Count(data.speciesBreakdown, neuronDep.origenSpecies ?? "none");
-                Count(data.botBreakdown, neuronDep.origenNNetId ?? "none");
-            }
+            data.totalGenomeCount++;
+            Count(data.speciesBreakdown, neuronDep.origenSpecies ?? "none");
+            Count(data.botBreakdown, neuronDep.origenNNetId ?? "none");
         }
         return data;
     }

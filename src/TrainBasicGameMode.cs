@@ -42,12 +42,13 @@ public class TrainBasicGameMode : BaseGameMode, IGameModeWithSpawnables, IGameMo
             botController.speciesObject.AddScore(botController, score);
             RemoveBot(botController);
         }
-        while (aliveCount < maxBotCount && spawnCountThisGeneration < speciesManager.realMaxSpawnCount)
+        int realMaxSpawnCount = speciesManager.realMaxSpawnCount;
+        while (aliveCount < maxBotCount && spawnCountThisGeneration < realMaxSpawnCount)
         {
             SpawnBot();
             aliveCount++;
         }
-        if (aliveCount == 0 && spawnCountThisGeneration >= speciesManager.realMaxSpawnCount)
+        if (aliveCount == 0 && spawnCountThisGeneration >= realMaxSpawnCount)
         {
             EndGeneration();
         }
@@ -139,7 +140,6 @@ public class TrainBasicGameMode : BaseGameMode, IGameModeWithSpawnables, IGameMo
         breedAction.AddParent(parentB);
         breedAction.Populate();
         NNet nNet = breedAction.GenerateNNet();
-        nNet.generation = Math.Max(parentA.nNet.generation, parentB.nNet.generation) + 1;
 
         BotController botController = new BotController();
         botController.Init("bot_" + nNet.generation + "_" + botManager.botCount);
