@@ -27,7 +27,7 @@ public class CanSeeInput : InputNeuron
     public override void Evaluate()
     {
         _lastValue = 0f;
-        if (!eye)
+        if (!eye || !bot.entity)
         {
             return;
         }

@@ -68,6 +68,12 @@ public class GameManager : MonoBehaviour
         {
             gameMode.End();
         }
+        // The panels take the next session's mode when next shown; a new challenge spawns its bots afresh.
+        (gameMode as ChallengeBasicGameMode)?.botsInPlay.ForEach(bot => bot.spawnCount = 0);
+        menuManager.speciesListPanel.speciesManager = null;
+        menuManager.speciesDetailPanel.speciesManager = null;
+        menuManager.trainingRoomBasicStatsPanel.gameMode = null;
+        menuManager.challengeModeStatsPanel.gameMode = null;
         gameMode = null;
         boardManager.Clear();
         botManager.bots.Clear();

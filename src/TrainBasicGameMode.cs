@@ -149,7 +149,8 @@ public class TrainBasicGameMode : BaseGameMode, IGameModeWithSpawnables, IGameMo
             parentBotController = parentA,
             resultNNet = nNet,
             mutationRateData = parentA.speciesObject.brainMakerMutationRateData,
-            evolveAction = "BREED"
+            evolveAction = "BREED",
+            parentNNetSimilarityScore = botController.CompareWithBot(parentA).score
         };
         botManager.bots.Add(botController.id, botController);
         botManager.botCount++;

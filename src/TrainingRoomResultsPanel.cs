@@ -36,8 +36,8 @@ public class TrainingRoomResultsPanel : MonoBehaviour
 
     public void OnBotSingleButtonClickEvent(BotController botController, BotSingleButton botSingleButton)
     {
-        GameManager.instance.menuManager.botDetailPanel.Show(botController);
         GameManager.instance.menuManager.HideOverlays();
+        GameManager.instance.menuManager.botDetailPanel.Show(botController);
     }
 
     void CloseButtonClickEvent() {

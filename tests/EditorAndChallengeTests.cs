@@ -79,16 +79,24 @@ public class EditorAndChallengeTests : Play
         Do("click TrainingRoomRunPanel.challengeButton");
         ChallengeRunPanel panel = game.menuManager.challengeRunPanel;
         Assert.Equal(new[] { "alpha", "beta", "gamma" }, panel.potentialBotListScrollView.botControllerSingleButtons.Select(b => b.nameText.text));
+        // A first challenge of alpha alone at limit 2, its stats shown, then exit; the next challenge starts alpha afresh.
         Do("click ChallengeRunPanel.potentialBotListScrollView.botControllerSingleButtons[0]",
             "click ChallengeRunPanel.potentialBotListScrollView.botControllerSingleButtons[0]",
-            "click ChallengeRunPanel.potentialBotListScrollView.botControllerSingleButtons[0]",
             "click ChallengeRunPanel.selectedBotListScrollView.botControllerSingleButtons[1]");
+        Assert.Equal(new[] { "alpha" }, panel.selectedBotListScrollView.botControllerSingleButtons.Select(b => b.bot.id));
+        Do("type ChallengeRunPanel.maxIndividualBotSpawnCountInputField 2", "click ChallengeRunPanel.runButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton");
+        BotController alpha = ((ChallengeBasicGameMode)game.gameMode).botsInPlay.Single();
+        for (int i = 0; i < 100 && alpha.spawnCount < 2; i++) Do("wait 0.5");
+        Do("click MenuBarPanel.mainMenuBarLeftButton", "click ChallengeBasicMainMenuBarLeftPanel.challengeStatsShowButton",
+            "click MenuBarPanel.mainMenuBarLeftButton", "click ChallengeBasicMainMenuBarLeftPanel.exitButton", "click MainMenuPanel.trainingRoomsButton");
+        OpenRoom(0);
+        Do("click TrainingRoomRunPanel.challengeButton", "click ChallengeRunPanel.potentialBotListScrollView.botControllerSingleButtons[2]");
         Assert.Equal(new[] { "alpha", "gamma" }, panel.selectedBotListScrollView.botControllerSingleButtons.Select(b => b.bot.id));
-        Do("type ChallengeRunPanel.maxIndividualBotSpawnCountInputField 3", "click ChallengeRunPanel.runButton",
-            "click FooterPanel.fastButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton");
-
+        Do("type ChallengeRunPanel.maxIndividualBotSpawnCountInputField 3", "click ChallengeRunPanel.runButton");
         ChallengeBasicGameMode mode = (ChallengeBasicGameMode)game.gameMode;
         Assert.Equal(new[] { "alpha", "gamma" }, mode.botsInPlay.Select(b => b.id));
+        Assert.All(mode.botsInPlay, b => Assert.Equal((1, 0), (b.spawnCount, b.botControllerScoreData.scores.Count)));
+        Do("click FooterPanel.fastButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton");
         for (int i = 0; i < 100 && mode.botsInPlay.Any(b => b.botControllerScoreData.scores.Count < 3); i++)
         {
             Do("wait 0.5");

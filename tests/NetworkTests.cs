@@ -76,12 +76,18 @@ public class NetworkTests : BotPlay
         Assert.False(GameManager.instance.diagnosticsMode);
         Assert.Empty(diagnostics.debugLines);
         Assert.All(seen, t => Assert.NotEqual(CTColor.Yello1, t.GetComponent<SpriteRenderer>().color));
+        // A dead bot has no body to draw a cone from.
+        ((Player)bot.entity).SleepMe();
+        Do("wait 0.1", "set BotNNetPanel.debugToggle 1");
+        Assert.Empty(diagnostics.debugLines);
     }
 
     [Fact]
     public void ChildDiffersFromItsParentByTheMutationsItsHistoryLists()
     {
         Train();
+        foreach (SpeciesObject species in ((TrainBasicGameMode)GameManager.instance.gameMode).speciesManager.species.Values)
+            species.brainMakerMutationRateData.BREED_ACTION_interSpecies = species.brainMakerMutationRateData.EVOLVE_ACTION_mutateChance = 1;
         NextGeneration();
         List<BotController> children = Alive.Where(b => b.brainMakerAction.evolveAction == null).ToList();
         Assert.NotEmpty(children);
@@ -108,6 +114,10 @@ public class NetworkTests : BotPlay
             Assert.True(score > 0);
             Assert.Equal(score, child.brainMakerAction.parentNNetSimilarityScore);
         }
+        // A bred child's detail gives its difference from its first parent.
+        BotController bred = Lonely(b => b.brainMakerAction.evolveAction == "BREED" && b.CompareWithBot(b.brainMakerAction.parentBotController).score > 0);
+        float diff = bred.CompareWithBot(bred.brainMakerAction.parentBotController).score;
+        Assert.Contains("Diff From Parent: " + diff + "\n", Click(bred).botInfoText.text);
     }
 
     // Every neuron class is made under some setting; all come back from the bot's file the same.

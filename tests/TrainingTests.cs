@@ -170,8 +170,9 @@ public class TrainingTests : Play
         List<BotSingleButton> buttons = Get<TrainingRoomResultsPanel>("TrainingRoomResultsPanel").botListScrollView.botControllerSingleButtons;
         Assert.Equal(10, buttons.Select(b => b.bot).Distinct().Count());
         Assert.All(buttons, b => Assert.True(b.gameObject.activeSelf));
-        Do("click TrainingRoomResultsPanel.botListScrollView.botControllerSingleButtons[1]");
-        Assert.Equal(buttons[1].bot.id, Text("BotDetailPanel.botNameText"));
+        string screen = Do("click TrainingRoomResultsPanel.botListScrollView.botControllerSingleButtons[1]", "show");
+        Assert.Contains("BotDetailPanel", screen.Split('\n'));
+        Assert.Contains("  botNameText: " + buttons[1].bot.id, screen.Split('\n'));
     }
 
     [Fact]
@@ -209,6 +210,26 @@ public class TrainingTests : Play
         Assert.Empty(GameManager.instance.boardManager.GetTiles());
         Assert.DoesNotContain(GameManager.instance.boardManager.entities.Values, e => e != null && e.gameObject.activeInHierarchy);
         Assert.Empty(GameManager.instance.botManager.bots);
+    }
+
+    // A second session in the same run: the species list and the stats chart show only its species.
+    [Fact]
+    public void ASecondTrainingAfterExitShowsOnlyItsOwnSpecies()
+    {
+        Train();
+        LeftMenu("speciesListShowButton");
+        LeftMenu("speciesStatsShowButton");
+        LeftMenu("exitButton");
+        Do("click MainMenuPanel.trainingRoomsButton");
+        OpenRoom(0);
+        Do("click TrainingRoomRunPanel.trainButton", "wait 0.1");
+        LeftMenu("speciesListShowButton");
+        ICollection<SpeciesObject> species = Mode.speciesManager.species.Values;
+        Assert.Equal(species.OrderBy(s => s.id), Get<SpeciesListPanel>("SpeciesListPanel").speciesListSelectScrollView.speciesObjectSingleButtons.Select(b => b.speciesObject).OrderBy(s => s.id));
+        Do("click SpeciesListPanel.speciesListSelectScrollView.speciesObjectSingleButtons[0]");
+        Assert.Contains(Get<SpeciesDetailPanel>("SpeciesDetailPanel").selectedSpeciesObject, species);
+        LeftMenu("speciesStatsShowButton");
+        Assert.Equal(species.OrderBy(s => s.id), Get<List<SpeciesObjectSingleButton>>("TrainingRoomBasicStatsPanel.speciesListSelectScrollView.speciesObjectSingleButtons").Select(b => b.speciesObject).OrderBy(s => s.id));
     }
 
     [Fact]
