@@ -170,9 +170,9 @@ public class TrainingTests : Play
         List<BotSingleButton> buttons = Get<TrainingRoomResultsPanel>("TrainingRoomResultsPanel").botListScrollView.botControllerSingleButtons;
         Assert.Equal(10, buttons.Select(b => b.bot).Distinct().Count());
         Assert.All(buttons, b => Assert.True(b.gameObject.activeSelf));
-        string screen = Do("click TrainingRoomResultsPanel.botListScrollView.botControllerSingleButtons[1]", "show");
-        Assert.Contains("BotDetailPanel", screen.Split('\n'));
-        Assert.Contains("  botNameText: " + buttons[1].bot.id, screen.Split('\n'));
+        string[] screen = Do("click TrainingRoomResultsPanel.botListScrollView.botControllerSingleButtons[1]", "show").Split('\n');
+        Assert.Contains("BotDetailPanel", screen);
+        Assert.Contains("  botNameText: " + buttons[1].bot.id, screen);
     }
 
     [Fact]
