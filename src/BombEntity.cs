@@ -85,7 +85,7 @@ public class BombEntity : EntityObject
             {
                 continue;
             }
-            float magnitude = 1f - (hit.distance / explosionRadius);
+            float magnitude = Mathf.Clamp01(1f - (Vector2.Distance(entityObject.transform.position, transform.position) / explosionRadius));
             Vector2 blastForce = (entityObject.transform.position - transform.position).normalized * (10f * magnitude);
             entityObject.rigidbody2D.velocity += blastForce;
 
@@ -142,6 +142,7 @@ public class BombEntity : EntityObject
         }
         else
         {
+            fuseParticleSystem.gameObject.SetActive(true);
             fuseParticleSystem.Play();
             explosionParticleSystem.Stop();
         }

@@ -75,7 +75,7 @@ public class BotBreedingPanel : MonoBehaviour {
         foreach(BotBreedingButton button in buttons) {
             if(button != null) {
                 button.gameObject.SetActive(false);
-                Destroy(button);
+                Destroy(button.gameObject);
             }
 
         }

@@ -76,10 +76,10 @@ public class BotNNetPanel : MonoBehaviour {
                 break;
             }
         }
-        this.inputSpacingDeg = 180 / inputNeuronCount;
-        this.outputSpacingDeg = 180 / outputNeuronCount;
+        this.inputSpacingDeg = 180f / inputNeuronCount;
+        this.outputSpacingDeg = 180f / outputNeuronCount;
         if (!hiddenNeuronCount.Equals(0)) {
-            this.hiddenNeuronSpacingDeg = 360 / hiddenNeuronCount;
+            this.hiddenNeuronSpacingDeg = 360f / hiddenNeuronCount;
         }
         foreach (BaseNeuron n in _botController.nNet.neurons.Values) {
             NeuronDisplayPrefab neuronDisplayPrefab = this.InitNeuron(n);
@@ -173,7 +173,7 @@ public class BotNNetPanel : MonoBehaviour {
                         eyesCounts[eye.eyeData.id]++;
                         break;
                     default:
-                        degrees =  ((float)this.inputNeurons.Count + 0.5f) * this.inputSpacingDeg;
+                        degrees =  ((float)(this.inputNeurons.Count - eyesCounts.Values.Sum()) + 0.5f) * this.inputSpacingDeg;
                         break;
                 }
                 neuronPos.y = centerVector.y * distFromCenter;
@@ -181,7 +181,7 @@ public class BotNNetPanel : MonoBehaviour {
                 neuronPos = neuronPos + this.centerVector;
                 break;
             case "hidden":
-                degrees =  ((float)this.hiddenNeurons.Count + 0.5f) * this.hiddenNeuronSpacingDeg;
+                degrees =  ((float)this.hiddenNeurons.Values.Sum(layer => layer.Count) + 0.5f) * this.hiddenNeuronSpacingDeg;
                 neuronPos.y = centerVector.y * 0.4f;
                 neuronPos = Vector2X.Rotate(neuronPos, degrees);
                 neuronPos = neuronPos + this.centerVector;

@@ -59,6 +59,6 @@ public class CanHearNoiseInput : InputNeuron {
     public override void PopulateRandom()
     {
         base.PopulateRandom();
-        int randomIndex = Random.Range(0, 7);
+        pitch = Random.Range(0, 7);
     }
 }

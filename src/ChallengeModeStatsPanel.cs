@@ -99,6 +99,11 @@ public class ChallengeModeStatsPanel : MonoBehaviour, IPointerEnterHandler, IPoi
 
     private void BotObjectSelectEvent(BotController botController, BotSingleButton botSingleButton) {
         this.selectedBotController = botController;
+        foreach (GameObject line in this.lines) {
+            line.SetActive(false);
+        }
+        this.lines.Clear();
+        this.DrawZeroLine();
         this.DrawBotLines();
     }
 
@@ -198,6 +203,7 @@ public class ChallengeModeStatsPanel : MonoBehaviour, IPointerEnterHandler, IPoi
         this.maxScore = 0;
         this.minScore = 0;
 
+        bool hasScore = false;
         foreach(BotController botController in this.bots) {
             if (botController.spawnCount > this.maxSpawnCount) {
                 this.maxSpawnCount = botController.spawnCount;
@@ -205,8 +211,9 @@ public class ChallengeModeStatsPanel : MonoBehaviour, IPointerEnterHandler, IPoi
 
             List<float> scores = botController.botControllerScoreData.scores;
             foreach(float score in scores) {
-                if (this.minScore.Equals(0) || score < this.minScore) {
+                if (!hasScore || score < this.minScore) {
                     this.minScore = score;
+                    hasScore = true;
                 }
 
                 if (score > this.maxScore) {

@@ -56,6 +56,7 @@ public class CoinEntity : EntityObject
 
     public override void Restart()
     {
+        base.Restart();
         ageSeconds = 0;
     }
 }

@@ -20,7 +20,7 @@ public class EntityCollectFitnessRule : BotFitnessController.BotFitnessRule
         if (!botFitnessRuleData.yMultipier.Equals(-1)) {
             // Make the score influance by how 'successful' movment was
             float lV = ((Player)worldEvent.self).startVector.y;
-            float mXY = Mathf.Pow(botFitnessRuleData.yMultipier, worldEvent.tileObject.gameObject.transform.position.y - lV);
+            float mXY = Mathf.Pow(botFitnessRuleData.yMultipier, worldEvent.entityObject.transform.position.y - lV);
             botFitnessScoreEvent.scoreEffect *= mXY;
             botFitnessScoreEvent.maxLifeExpectancyEffect = (int)Mathf.Round(botFitnessScoreEvent.maxLifeExpectancyEffect * mXY);
         }

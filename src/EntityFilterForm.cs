@@ -28,8 +28,9 @@ public class EntityFilterForm : MonoBehaviour
         set {
             this._entityFilterData = value;
 
-            // A null filter is stored but leaves the toggles unchanged.
+            // A null filter is stored as an empty one and leaves the toggles unchanged.
             if (_entityFilterData == null) {
+                this._entityFilterData = new EntityFilterData();
                 return;
             }
 

@@ -146,7 +146,7 @@ public abstract class EntityObject : CTBaseObservableGameObject, ICTGameObject
             worldEvent.tileObject = tileObject;
             worldEvent.colider2d = colider2d;
             worldEvent.tileObject.EntityExit(worldEvent);
-            onEnterTile.Invoke(worldEvent);
+            onLeaveTile.Invoke(worldEvent);
             onWorldEvent.Invoke(worldEvent);
         }
     }

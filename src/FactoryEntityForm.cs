@@ -1,5 +1,5 @@
 /*
- * Edits one or more factory entities at once. Start fills the product dropdown with the prefab
+ * Edits one or more factory entities at once. Awake fills the product dropdown with the prefab
  * manager's entity names plus one final extra option. Show casts the given objects to
  * FactoryEntity and loads the first one's values into the form, and UpdateEntities writes the
  * form's values to every entity.
@@ -40,7 +40,7 @@ public class FactoryEntityForm : MonoBehaviour
         }
     }
 
-    void Start()
+    void Awake()
     {
         var entities = GameManager.instance.prefabManager.entities;
 

@@ -64,6 +64,7 @@ public class FitnessRuleEditPanel : MonoBehaviour
         maxLifeExpectancyEffectInputField.text = botFitnessRule.maxLifeExpectancyEffect.ToString();
         scoreEffectInputField.text = botFitnessRule.scoreEffect.ToString();
         yMultipierInputField.text = botFitnessRule.yMultipier.ToString();
+        maxSpawnCountEffectInputField.text = botFitnessRule.maxSpawnCountEffect.ToString();
         for (int i = 0; i < eventTypeDropdown.options.Count; i++)
         {
             var eventOption = eventTypeDropdown.options[i];
@@ -110,6 +111,8 @@ public class FitnessRuleEditPanel : MonoBehaviour
                 break;
             case "HEALTH_CHANGE":
                 break;
+            case "SUPER_HACKY_FIX":
+                break;
             default:
                 throw new Exception("Invalid eventType in dropdown: " + selectedEventTypeDropdownText);
         }
@@ -122,6 +125,7 @@ public class FitnessRuleEditPanel : MonoBehaviour
         botFitnessRule.maxLifeExpectancyEffect = int.Parse(maxLifeExpectancyEffectInputField.text);
         botFitnessRule.scoreEffect = int.Parse(scoreEffectInputField.text);
         botFitnessRule.yMultipier = float.Parse(yMultipierInputField.text);
+        botFitnessRule.maxSpawnCountEffect = int.Parse(maxSpawnCountEffectInputField.text);
         botFitnessRule.tileBonusMode = tileBonusModeDropdown.options[tileBonusModeDropdown.value].text;
 
         if(botFitnessRule.tileBonusMode == "None") {

@@ -38,6 +38,7 @@ public class LevelBuilderSelectedEntityPanel : MonoBehaviour
 
         if (selectedEntityTypes.Count != 1)
         {
+            selectedEntityType = null;
             return;
         }
 

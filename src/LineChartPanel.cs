@@ -64,6 +64,7 @@ public class LineChartPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 		}
 	}
 	public LineData timeLineCurser;
+	protected LineData zeroLine;
 
 	protected int calculatedX; 
 
@@ -316,6 +317,8 @@ public class LineChartPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 		
 		l.color = CTColor.Grey1;
 		
+		lineDatas.Remove (zeroLine);
+		zeroLine = l;
 		AddLineData (l);
 	}
 

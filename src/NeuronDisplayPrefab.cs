@@ -51,12 +51,12 @@ public class NeuronDisplayPrefab : MonoBehaviour, IPointerEnterHandler, IPointer
 		NeuronDisplayPrefab dep = botNNetPanel.GetNeuronDisplayPrefabById (neuronDep.depNeuron.id);
 
 
-		float angle = Vector2.Angle (neuronDepPrefab.transform.position, transform.position);
+		float angle = Vector2.Angle (dep.transform.position, transform.position);
 		GameObject connector = (GameObject)Instantiate (neuronDepPrefab, transform.position, Quaternion.Euler (new Vector3 (0, 0, angle)));
 
 		connector.transform.SetParent (botNNetPanel.neuronDisplayBoard.transform, false);
 
-		Vector3 diff = neuronDepPrefab.transform.position - transform.position;
+		Vector3 diff = dep.transform.position - transform.position;
 
 		SpriteRenderer spriteRenderer = connector.GetComponentInChildren<SpriteRenderer> ();
 		spriteRenderer.size = new Vector2 (diff.magnitude, 10);

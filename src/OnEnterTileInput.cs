@@ -61,7 +61,7 @@ public class OnEnterTileInput : InputNeuron {
     {
         base.PopulateRandom();
         // Random.Range with ints excludes its upper bound.
-        int randomIndex = UnityEngine.Random.Range(0, GameManager.instance.prefabManager.tiles.Length - 1);
+        int randomIndex = UnityEngine.Random.Range(0, GameManager.instance.prefabManager.tiles.Length);
         TileObject t = GameManager.instance.prefabManager.tiles[randomIndex].GetComponent<TileObject>();
         this.tileClass = t.name;
     }

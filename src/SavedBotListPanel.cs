@@ -32,6 +32,7 @@ public class SavedBotListPanel : MonoBehaviour {
 
 		botListScrollView.destroyOnDeath = false;
 		botListScrollView.Setup(botControllers);
+		botListScrollView.onSelectBotController.RemoveListener(_SelectBotControllerEvent);
 		botListScrollView.onSelectBotController.AddListener(_SelectBotControllerEvent);
 	}
 

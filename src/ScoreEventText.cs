@@ -43,9 +43,8 @@ public class ScoreEventText : CTBaseMonoBehavior
         {
             scoreText.color = Color.red;
         }
-        // Integer division by 10 truncates, so the random offset is 0 except at an end of the
-        // range.
-        startPos = player.transform.position + new Vector3(Random.Range(10, -10)/10, Random.Range(10, -10)/10);
+        // The random offset is up to one unit each way.
+        startPos = player.transform.position + new Vector3(Random.Range(10, -10)/10f, Random.Range(10, -10)/10f);
     }
 
 

@@ -125,7 +125,7 @@ public class SpeciesDetailPanel : MonoBehaviour
     public void SpeciesExtinctEvent() {
     }
     public void Show() {
-        Show(null);
+        Show(selectedSpeciesObject);
     }
     public void Show(SpeciesObject speciesObject) {
         gameObject.SetActive(true);

@@ -43,6 +43,7 @@ public class SpeciesListPanel : MonoBehaviour
 
     private void ImportButtonClickEvent() {
         GameManager.instance.menuManager.savedBotListPanel.Show();
+        GameManager.instance.menuManager.savedBotListPanel.onSelectControllerBot.RemoveListener(this.SelectBotControllerEvent);
         GameManager.instance.menuManager.savedBotListPanel.onSelectControllerBot.AddListener(this.SelectBotControllerEvent);
         this.gameObject.SetActive(false);
     }

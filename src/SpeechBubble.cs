@@ -72,9 +72,8 @@ public class SpeechBubble : CTBaseMonoBehavior
         }
         this.transform.position = attachedGameObject.transform.position;
 
-        // Subtracts the fixed timestep once per rendered frame. At Unity's default step of 0.02,
-        // 150 frames use up three seconds.
-        secondsToLive -= Time.fixedDeltaTime;
+        // Subtracts the frame's time, so the bubble lives three seconds at any frame rate.
+        secondsToLive -= Time.deltaTime;
         if (secondsToLive <= 0)
         {
             attachedGameObject = null;

@@ -28,6 +28,7 @@ public class TileFilterForm : MonoBehaviour
 
             _tileFilterData = value;
             if(_tileFilterData == null) {
+                _tileFilterData = new TileFilterData();
                 return;
             }
 

@@ -35,7 +35,7 @@ public class TrainingRoomBasicSavePanel : MonoBehaviour
         }
         catch (System.Exception err) {
             infoText.text="Error: " + err.Message;
-            throw err;
+            throw;
         }
     }
     private void CloseButtonClickEvent() {

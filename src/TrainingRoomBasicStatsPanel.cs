@@ -58,6 +58,8 @@ public class TrainingRoomBasicStatsPanel : MonoBehaviour
     protected void CloseButtonClickEvent()
     {
         gameMode.onGenerationChange.RemoveListener(ShowDisplay);
+        GameManager.instance.inputManager.ListenToKeyboardInput();
+        GameManager.instance.cameraManager.zoomingEnabled = true;
         GetComponent<Ricimi.Popup>().Close();
     }
 

@@ -61,6 +61,12 @@ public class TrainingRoomListPanel : MonoBehaviour
         }
 
         trainingRoomToBeImported.fileLoc = Application.persistentDataPath + "/save_data/" + trainingRoomToBeImported.name;
+        if (GameManager.instance.chaosTrainerData.trainingRooms.Exists(room => room.fileLoc == trainingRoomToBeImported.fileLoc))
+        {
+            infoText.text = "Failed to import file. A room of that name exists";
+            infoText.color = Color.red;
+            return;
+        }
 
         trainingRoomToBeImported.Save();
 

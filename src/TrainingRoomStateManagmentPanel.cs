@@ -30,7 +30,7 @@ public class TrainingRoomStateManagmentPanel : MonoBehaviour
             if (savStateButton != null)
             {
                 savStateButton.gameObject.SetActive(false);
-                Destroy(savStateButton);
+                Destroy(savStateButton.gameObject);
             }
         }
         this.saveStateButtons.Clear();

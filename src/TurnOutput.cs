@@ -17,9 +17,9 @@ public class TurnOutput : OutputNeuron {
         float value = 0f;
         if(GameManager.instance.trainingRoomData.brainMakerConfigData.useBinaryNeuronOutput) {
             if(score > 0.5f) {
-                value = score;
+                value = 1f;
             } else {
-                value = score * -1f;
+                value = -1f;
             }
 
         } else {
@@ -27,8 +27,8 @@ public class TurnOutput : OutputNeuron {
             value = (score * 2f - 1f) * 2;
         }
 
-        // A zero value leaves the current spin untouched, so a score of 0 in binary mode or 0.5 in
-        // continuous mode changes nothing.
+        // A zero value leaves the current spin untouched, so a score of 0.5 in continuous mode
+        // changes nothing.
         if(value.Equals(0f)) {
             return;
         }

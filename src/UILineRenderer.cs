@@ -22,7 +22,7 @@ public class UILineRenderer : MonoBehaviour
         //link them as child and parent
 
         GameObject linemanner = (GameObject)Instantiate(prefab, v2, Quaternion.identity);
-        linemanner.transform.SetParent(prefab.transform, false);
+        linemanner.transform.SetParent(transform, false);
 
         //distance between 2 position vector
         Vector2 distance = v2 - v1;

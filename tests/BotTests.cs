@@ -254,6 +254,40 @@ public class BotTests : BotPlay
         Assert.Equal(expected, corpses.Where(c => shown(c).Any(o => !before.Contains(o) && (o.transform.position - where).magnitude < 1)));
     }
 
+    // A blast weakens with distance: three tiles off, of the bomb's four, a bot loses a quarter of the full 200.
+    [Fact]
+    public void ABombHurtsLessTheFartherABotStands()
+    {
+        Train();
+        BotController bot = Only();
+        GameManager.instance.Pause();
+        Vector3 tile = Free(1)[0];
+        GameManager.instance.boardManager.AddEntity("BombEntity", tile + new Vector3(tile.x <= 4 ? 3 : -3, 0));
+        Put(bot, tile);
+        int health = bot.entity.health;
+        Do("wait 5.5");
+        Assert.NotNull(bot.entity);
+        Assert.Equal(health - 50, bot.entity.health);
+    }
+
+    // A coin rule with a height multiplier scales its score by the multiplier to the power of the coin's height above
+    // the bot's start.
+    [Fact]
+    public void ACollectedCoinScoresByItsHeightWhereTheRuleSaysSo()
+    {
+        Train(room => {
+            room.fitnessManagerConfigData.botFitnessRules[0].scoreEffect = 0;
+            room.fitnessManagerConfigData.botFitnessRules[1].yMultipier = 2;
+        });
+        BotController bot = Only();
+        Vector3 tile = Free(1)[0];
+        GameObject coin = GameManager.instance.boardManager.AddEntity("CoinEntity", tile);
+        float score = bot.botFitnessController.cumulativeScore;
+        Put(bot, tile);
+        Assert.False(coin.activeSelf);
+        Assert.Equal(score + 5 * Mathf.Pow(2, coin.transform.position.y - ((Player)bot.entity).startVector.y), bot.botFitnessController.cumulativeScore, 3);
+    }
+
     [Fact]
     public void ABotShownInTheDetailIsKeptAfterDeathUntilBack()
     {

@@ -96,6 +96,11 @@ public class EditorAndChallengeTests : Play
         ChallengeBasicGameMode mode = (ChallengeBasicGameMode)game.gameMode;
         Assert.Equal(new[] { "alpha", "gamma" }, mode.botsInPlay.Select(b => b.id));
         Assert.All(mode.botsInPlay, b => Assert.Equal((1, 0), (b.spawnCount, b.botControllerScoreData.scores.Count)));
+        // A live bot picked in the stats' list keeps its colour and the other fades, with no line drawn twice.
+        Do("click MenuBarPanel.mainMenuBarLeftButton", "click ChallengeBasicMainMenuBarLeftPanel.challengeStatsShowButton",
+            "click ChallengeModeStatsPanel.botListSelectScrollView.botControllerSingleButtons[1]");
+        Color[] colors = game.menuManager.challengeModeStatsPanel.statDisplayBoard.GetComponentsInChildren<LineRenderer>().Select(l => l.startColor).ToArray();
+        Assert.Equal(new[] { 0.5f, 0.4f, mode.botsInPlay[1].botBiology.color.a }, colors.Select(c => c.a));
         Do("click FooterPanel.fastButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton", "click FooterPanel.fastButton");
         for (int i = 0; i < 100 && mode.botsInPlay.Any(b => b.botControllerScoreData.scores.Count < 3); i++)
         {
@@ -110,6 +115,14 @@ public class EditorAndChallengeTests : Play
         List<LineRenderer> lines = Get<List<GameObject>>("ChallengeModeStatsPanel.lines").Select(l => l.GetComponent<LineRenderer>()).ToList();
         Assert.Equal(new[] { 2, 3, 3 }, lines.Select(l => l.positionCount));
         Assert.Equal(mode.botsInPlay.Select(b => b.botBiology.color), lines.Skip(1).Select(l => l.startColor));
+
+        // Scores from 0 up span the board from its foot, where the zero line lies, to its top.
+        mode.botsInPlay[0].botControllerScoreData.scores = new List<float> { 0, 10, 20 };
+        mode.botsInPlay[1].botControllerScoreData.scores = new List<float> { 5, 15, 25 };
+        Do("click MenuBarPanel.mainMenuBarLeftButton", "click ChallengeBasicMainMenuBarLeftPanel.challengeStatsShowButton");
+        lines = Get<List<GameObject>>("ChallengeModeStatsPanel.lines").Select(l => l.GetComponent<LineRenderer>()).ToList();
+        Rect board = ((RectTransform)game.menuManager.challengeModeStatsPanel.statDisplayBoard.transform).rect;
+        Assert.Equal(new[] { 0f, 0f, board.height }, new[] { lines[0].GetPosition(0).y, lines[1].GetPosition(0).y, lines[2].GetPosition(2).y });
     }
 
     [Fact]

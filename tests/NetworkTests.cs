@@ -37,6 +37,39 @@ public class NetworkTests : BotPlay
         foreach (var nNet in Genes(bot).GroupBy(g => g.origenNNetId)) Assert.Contains("\n" + nNet.Key + " - " + nNet.Count() + "\n", info);
     }
 
+    // Each kind is spread evenly on its arc: the inputs but the eyes' on a half circle (tile memory puts some after the
+    // eyes), three hidden neurons of one layer round the centre, the outputs on a half circle; a network may have no output.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void NetworkViewSpreadsEachKindOfNeuronEvenlyOnItsArc(bool outputs)
+    {
+        Train(room => {
+            room.brainMakerConfigData.botTileMemoryActive = true;
+            room.brainMakerConfigData.outputBasicMovment = outputs;
+        });
+        BotController bot = outputs ? Lonely() : Alive.First();
+        for (int i = 0; i < 50 && outputs && bot.nNet.neurons.Values.OfType<HiddenNeuron>().Count(n => n.layer == 0) < 3; i++)
+            GameManager.instance.botManager.brainMaker.MutateNEATNNet(new BrainMaker.Action { resultNNet = bot.nNet, mutationRateData = new BrainMakerMutationRateData {
+                adjustNeuronDepWeightChance = 0, addNewNeuronDepChance = 0, setNewNeuronDepWeightChance = 0, toggleNeuronDepEnabledChance = 0, addNewNeuronChance = 1, adjustBiasNeuronChance = 0 } });
+        OpenNetwork(bot);
+        bot = Menus.botDetailPanel.botController;
+        Rect board = ((RectTransform)View.neuronDisplayBoard.transform).rect;
+        NeuronDisplayPrefab[] shown = View.neuronDisplayBoard.GetComponentsInChildren<NeuronDisplayPrefab>();
+        Assert.Equal(bot.nNet.neurons.Count, shown.Length);
+        void Even(Func<BaseNeuron, bool> kind, float turn, float arc, int count)
+        {
+            List<float> angles = shown.Where(n => kind(n.neuron)).Select(n => n.transform.localPosition - new Vector3(board.width / 2, board.height / 2))
+                .Select(p => (Mathf.Atan2(-p.x, p.y) * Mathf.Rad2Deg + turn + 720) % 360).OrderBy(a => a).ToList();
+            Assert.Equal(count, angles.Count);
+            for (int i = 0; i < count; i++) Assert.Equal((i + 0.5) * arc / count, angles[i], 2);
+        }
+        Even(n => n._base_type == "input" && !(n is CanSeeInput), 90, 180, 13);
+        Even(n => n._base_type == "hidden", 0, 360, bot.nNet.neurons.Values.OfType<HiddenNeuron>().Count());
+        Even(n => n._base_type == "output", 0, 180, outputs ? 2 : 0);
+        Assert.True(!outputs || bot.nNet.neurons.Values.OfType<HiddenNeuron>().Count(n => n.layer == 0) >= 3);
+    }
+
     [Fact]
     public void SelectingANeuronShowsItsIdClassValueOriginsAndGenes()
     {
@@ -167,8 +200,8 @@ public class NetworkTests : BotPlay
     {
         Train();
         Do("click MenuBarPanel.mainMenuBarLeftButton");
-        typeof(TrainBasicMainMenuBarLeftPanel).GetMethod("BotBreedingPanelShowButtonClickEvent", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(Menus.trainBasicMainMenuBarLeftPanel, null);
+        MethodInfo showBreeding = typeof(TrainBasicMainMenuBarLeftPanel).GetMethod("BotBreedingPanelShowButtonClickEvent", BindingFlags.Instance | BindingFlags.NonPublic);
+        showBreeding.Invoke(Menus.trainBasicMainMenuBarLeftPanel, null);
         Do("wait 0.05");
         BotBreedingPanel panel = Menus.botBreedingPanel;
         Assert.True(panel.gameObject.activeSelf);
@@ -186,6 +219,10 @@ public class NetworkTests : BotPlay
         string log = Do("click BotBreedingPanel.breedButton");
         Assert.Equal(kept, log.Split('\n').Where(l => l.StartsWith("nnet_")).Sum(l => int.Parse(l.Split(" - ")[1])));
         Assert.Equal(kept, log.Split('\n').Where(l => l.StartsWith("none - ")).Sum(l => int.Parse(l.Split(" - ")[1])));
+        // Shown again for another breed action, the view holds its rows alone.
+        showBreeding.Invoke(Menus.trainBasicMainMenuBarLeftPanel, null);
+        Do("wait 0.05");
+        Assert.Equal(panel.breedAction.innovationGenomes.Count, panel.childScrollViewContent.childCount);
     }
 
     // One connection has one innovation number in every network, and one number one connection.

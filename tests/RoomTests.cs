@@ -67,6 +67,9 @@ public class RoomTests : Play
             "click TrainingRoomListPanel.trainingRoomImportButton");
         Assert.Equal("Successfully Imported: Shared", Get<Text>("TrainingRoomListPanel.infoText").text);
         Assert.Equal(new[] { "Shared" }, ListedRooms());
+        Do("click TrainingRoomListPanel.trainingRoomImportButton");
+        Assert.Equal("Failed to import file. A room of that name exists", Get<Text>("TrainingRoomListPanel.infoText").text);
+        Assert.Equal(new[] { "Shared" }, ListedRooms());
         TrainingRoomData room = SavedRoom("Shared");
         Assert.Equal("SpawnTile", room.tiles.Single().type);
         Assert.Equal(2, room.fitnessManagerConfigData.botFitnessRules.Count);
@@ -146,6 +149,13 @@ public class RoomTests : Play
         FitnessManagerConfigData.BotFitnessRuleData rule = SavedRoom("R").fitnessManagerConfigData.botFitnessRules.Last();
         Assert.Equal(("Hurt", "HEALTH_CHANGE", -3f), (rule.name, rule.eventType, rule.scoreEffect));
         Assert.Equal("Hurt", Get<Text>("FitnessManagerConfigPanel.botFitnessRuleButtons[2].botFittnessRuleText").text);
+        // The rule saved without filters is made one of coins; the extra last option of the list shows no filter.
+        Do("click FitnessManagerConfigPanel.botFitnessRuleButtons[2].selectButton", "set FitnessRuleEditPanel.eventTypeDropdown SUPER_HACKY_FIX");
+        Assert.False(GameManager.instance.menuManager.fitnessRuleEditPanel.entityFilterForm.gameObject.activeSelf);
+        Do("set FitnessRuleEditPanel.eventTypeDropdown COLLECT", "set FitnessRuleEditPanel.entityFilterForm.entityToggles[1] on",
+            "click FitnessRuleEditPanel.saveRuleButton");
+        rule = SavedRoom("R").fitnessManagerConfigData.botFitnessRules.Last();
+        Assert.Equal(("COLLECT", "CoinEntity"), (rule.eventType, rule.entityFilterData.entityTypes.Single()));
         Do("click FitnessManagerConfigPanel.botFitnessRuleButtons[0].selectButton", "click FitnessRuleEditPanel.removeRuleButton");
         Assert.Equal(new[] { "Collect coins", "Hurt" }, SavedRoom("R").fitnessManagerConfigData.botFitnessRules.Select(r => r.name));
         Assert.Equal(2, GameManager.instance.menuManager.fitnessManagerConfigPanel.botFitnessRuleButtons.Count);

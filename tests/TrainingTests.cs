@@ -130,6 +130,9 @@ public class TrainingTests : Play
         Do("mouse 2 2 down", "mouse 2 2 up", "click BotDetailPanel.saveBotButton", "type BotSavePanel.botNameInputField Keeper", "click BotSavePanel.saveButton");
         LeftMenu("speciesListShowButton");
         int count = Mode.speciesManager.species.Count;
+        // The saved list closed once unchosen, then the bot chosen on the second import.
+        Do("click SpeciesListPanel.importButton", "click SavedBotListPanel.closeButton");
+        LeftMenu("speciesListShowButton");
         Do("click SpeciesListPanel.importButton", "click SavedBotListPanel.botListScrollView.botControllerSingleButtons[0]");
         SpeciesObject species = Mode.speciesManager.species["species_Keeper"];
         Assert.Equal(count + 1, Mode.speciesManager.species.Count);
@@ -155,6 +158,10 @@ public class TrainingTests : Play
         Assert.Equal(species, stats.selectedSpeciesObject);
         Assert.Equal(species.historicalScoreInfo.Select(r => new Vector3(r.generation, r.median)), stats.sMedianLine.points);
         Assert.Contains(stats.sMaxLine, stats.lineChartPanel.lineDatas);
+        // Closed, the game takes keys again: = doubles the speed.
+        float speed = Time.timeScale;
+        Do("click TrainingRoomBasicStatsPanel.closeButton", "key Equals");
+        Assert.Equal(speed * 2, Time.timeScale);
     }
 
     [Fact]
