@@ -193,9 +193,12 @@ public class TrainingTests : Play
         string file = GameManager.instance.trainingRoomData.saveStateDir + "/first";
         Assert.Equal("Saved: " + file, Text("TrainingRoomBasicSavePanel.infoText"));
         Assert.True(File.Exists(file));
-        int generation = Generation;
-        Dictionary<string, int> ages = Mode.speciesManager.species.Values.ToDictionary(s => s.id, s => s.speciesAge);
+        // What the file holds: at full speed a generation may end in the frame after the click.
+        TrainBasicGameModeSaveStateData saved = TrainBasicGameModeSaveStateData.LoadFromLocal(file);
+        int generation = saved.generation;
+        Dictionary<string, int> ages = saved.species.ToDictionary(s => s.id, s => s.speciesAge);
         WaitForGeneration(generation + 1);
+        Do(Enumerable.Repeat("click FooterPanel.slowButton", 5).ToArray());
         LeftMenu("trainingRoomLoadStateButton");
         Assert.Equal("first", Get<TrainingRoomStateLoadButton>("TrainingRoomStateManagmentPanel.saveStateButtons[0]").GetComponentInChildren<Text>().text);
         Do("click TrainingRoomStateManagmentPanel.saveStateButtons[0]");

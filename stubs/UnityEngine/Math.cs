@@ -154,7 +154,8 @@ namespace UnityEngine
     public static class Random
     {
         static readonly System.Random rng = new System.Random();
-        public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
+        // max excluded; with max below min, min included and max excluded, as in Unity.
+        public static int Range(int min, int max) => max > min ? rng.Next(min, max) : max < min ? rng.Next(max + 1, min + 1) : min;
         // Both ends included, as in Unity.
         public static float Range(float min, float max) => min + (float)Math.Min(rng.Next() / (double)(int.MaxValue - 1), 1) * (max - min);
     }
