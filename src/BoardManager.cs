@@ -45,8 +45,8 @@ public class BoardManager : MonoBehaviour
                 case "Player":
                     break;
                 default:
-                    GameObject x = AddEntity(entityData.type, new Vector3(entityData.x, entityData.y, 0), Quaternion.identity);
-                    EntityObject entity = x.GetComponent<EntityObject>();
+                    GameObject entityGameObject = AddEntity(entityData.type, new Vector3(entityData.x, entityData.y, 0), Quaternion.identity);
+                    EntityObject entity = entityGameObject.GetComponent<EntityObject>();
                     // ParseData runs after AddEntity has already restarted the object and
                     // registered it under an id.
                     entity.ParseData(entityData);
@@ -94,20 +94,20 @@ public class BoardManager : MonoBehaviour
         }
         // A null result means the pool has nothing to reuse, so a new instance is created and
         // recorded in the pool.
-        GameObject x = objectPoolCollections[prefabName].GetInActive();
-        if (x == null)
+        GameObject entityGameObject = objectPoolCollections[prefabName].GetInActive();
+        if (entityGameObject == null)
         {
-            x = Instantiate(objectPoolCollections[prefabName].prefab, vector, rot);
-            x.transform.SetParent(boardHolder);
-            objectPoolCollections[prefabName].objects.Add(x);
+            entityGameObject = Instantiate(objectPoolCollections[prefabName].prefab, vector, rot);
+            entityGameObject.transform.SetParent(boardHolder);
+            objectPoolCollections[prefabName].objects.Add(entityGameObject);
         }
         else
         {
-            x.transform.SetPositionAndRotation(vector, rot);
-            x.SetActive(true);
+            entityGameObject.transform.SetPositionAndRotation(vector, rot);
+            entityGameObject.SetActive(true);
         }
 
-        EntityObject entityObject = x.GetComponent<EntityObject>();
+        EntityObject entityObject = entityGameObject.GetComponent<EntityObject>();
         entityObject.Restart();
         if (entityObject.id == null || entityObject.id.Length == 0)
         {
@@ -123,7 +123,7 @@ public class BoardManager : MonoBehaviour
             entityObject.id = entityObject.id + "_" + ii;
         }
         this.entities.Add(entityObject.id, entityObject);
-        return x;
+        return entityGameObject;
     }
 
     public GameObject AddMisc(string prefabName, Vector3 vector)
@@ -139,29 +139,29 @@ public class BoardManager : MonoBehaviour
         }
         // Unlike AddEntity, Restart runs only on reused objects, which must carry a
         // CTBaseMonoBehavior, and misc objects are never put in the entities map.
-        GameObject x = objectPoolCollections[prefabName].GetInActive();
-        if (x == null)
+        GameObject miscGameObject = objectPoolCollections[prefabName].GetInActive();
+        if (miscGameObject == null)
         {
-            x = Instantiate(objectPoolCollections[prefabName].prefab, vector, rot);
-            x.transform.SetParent(boardHolder);
-            objectPoolCollections[prefabName].objects.Add(x);
+            miscGameObject = Instantiate(objectPoolCollections[prefabName].prefab, vector, rot);
+            miscGameObject.transform.SetParent(boardHolder);
+            objectPoolCollections[prefabName].objects.Add(miscGameObject);
         }
         else
         {
-            x.transform.SetPositionAndRotation(vector, rot);
-            x.SetActive(true);
-            CTBaseMonoBehavior baseMonoBehavior = x.GetComponent<CTBaseMonoBehavior>();
+            miscGameObject.transform.SetPositionAndRotation(vector, rot);
+            miscGameObject.SetActive(true);
+            CTBaseMonoBehavior baseMonoBehavior = miscGameObject.GetComponent<CTBaseMonoBehavior>();
             baseMonoBehavior.Restart();
         }
-        return x;
+        return miscGameObject;
     }
 
     public GameObject AddTile(string prefabName, Vector3 vector)
     {
-        GameObject tileGameObject = GameManager.instance.prefabManager.GetTile(prefabName);
+        GameObject tilePrefab = GameManager.instance.prefabManager.GetTile(prefabName);
         // Tiles are not pooled: every call instantiates a new object.
-        GameObject x = Instantiate(tileGameObject, vector, Quaternion.identity);
-        x.transform.SetParent(boardHolder);
+        GameObject tileGameObject = Instantiate(tilePrefab, vector, Quaternion.identity);
+        tileGameObject.transform.SetParent(boardHolder);
         // The int casts truncate the coordinates, so x 2.7 goes to column 2 and -0.5 to column 0.
         if (!grid.ContainsKey((int)vector.x))
         {
@@ -178,10 +178,10 @@ public class BoardManager : MonoBehaviour
             }
             grid[(int)vector.x].Remove((int)vector.y);
         }
-        TileObject entity = x.GetComponent<TileObject>();
-        entity.Setup();
-        grid[(int)vector.x].Add((int)vector.y, entity);
-        return x;
+        TileObject tileObject = tileGameObject.GetComponent<TileObject>();
+        tileObject.Setup();
+        grid[(int)vector.x].Add((int)vector.y, tileObject);
+        return tileGameObject;
     }
 
     public TrainingRoomData SaveTrainingRoom()
