@@ -20,10 +20,10 @@ public class BotEyeManager
         GameManager.instance.garbageCollector.RegisterNewObject(_class_name);
         foreach (BotBiologyData.EyeData eyeData in botController.botBiology.eyes)
         {
-            GameObject g = GameManager.instance.boardManager.AddMisc("EyeCollider", new Vector3(), Quaternion.identity);
-            Eye eye = g.GetComponent<Eye>();
-            g.transform.SetParent(GameManager.instance.boardManager.boardHolder, false);
-            g.transform.localPosition = new Vector3();
+            GameObject eyeObject = GameManager.instance.boardManager.AddMisc("EyeCollider", new Vector3(), Quaternion.identity);
+            Eye eye = eyeObject.GetComponent<Eye>();
+            eyeObject.transform.SetParent(GameManager.instance.boardManager.boardHolder, false);
+            eyeObject.transform.localPosition = new Vector3();
             // Init must run before the Add below, because the key is read from the eye's stored
             // eyeData; a repeated eye id makes Add throw.
             eye.Init(eyeData, botController.entity);
