@@ -148,15 +148,15 @@ public class BotBreedingPanel : MonoBehaviour {
     /// species and bot breakdowns for it; the network is not stored here.
     /// </summary>
     private void BreedButtonClickEvent() {
-        NNet t = breedAction.GenerateNNet();
+        NNet nNet = breedAction.GenerateNNet();
 
-        DiagnosticManager.NNetDebugData dbt = GameManager.instance.diagnosticManager.DebugNNet(t);
-        foreach(string key in dbt.speciesBreakdown.Keys) {
-            Debug.Log(key + " - " + dbt.speciesBreakdown[key]);
+        DiagnosticManager.NNetDebugData debugData = GameManager.instance.diagnosticManager.DebugNNet(nNet);
+        foreach(string key in debugData.speciesBreakdown.Keys) {
+            Debug.Log(key + " - " + debugData.speciesBreakdown[key]);
         }
 
-        foreach(string key in dbt.botBreakdown.Keys) {
-            Debug.Log(key + " - " + dbt.botBreakdown[key]);
+        foreach(string key in debugData.botBreakdown.Keys) {
+            Debug.Log(key + " - " + debugData.botBreakdown[key]);
         }
 
     }
