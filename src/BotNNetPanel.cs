@@ -64,12 +64,12 @@ public class BotNNetPanel : MonoBehaviour {
         int outputNeuronCount = 0;
         int inputNeuronCount = 0;
         int hiddenNeuronCount = 0;
-        foreach (BaseNeuron n in _botController.nNet.neurons.Values) {
-            switch (n._base_type) {
+        foreach (BaseNeuron neuron in _botController.nNet.neurons.Values) {
+            switch (neuron._base_type) {
                 case "output": outputNeuronCount++; break;
                 case "hidden": hiddenNeuronCount++; break;
                 case "input":
-                    switch (n.GetType().Name) {
+                    switch (neuron.GetType().Name) {
                         case "CanSeeInput": break;
                         default: inputNeuronCount++; break;
                     }
@@ -81,20 +81,20 @@ public class BotNNetPanel : MonoBehaviour {
         if (!hiddenNeuronCount.Equals(0)) {
             this.hiddenNeuronSpacingDeg = 360f / hiddenNeuronCount;
         }
-        foreach (BaseNeuron n in _botController.nNet.neurons.Values) {
-            NeuronDisplayPrefab neuronDisplayPrefab = this.InitNeuron(n);
+        foreach (BaseNeuron neuron in _botController.nNet.neurons.Values) {
+            NeuronDisplayPrefab neuronDisplayPrefab = this.InitNeuron(neuron);
         }
         this.UpdateNeuronDeps();
         DiagnosticManager.NNetDebugData data = GameManager.instance.diagnosticManager.DebugNNet(
             _botController.nNet
         );
         infoText.text = string.Empty;
-        List<string> fitnessinfo = new List<string>();
-        foreach (NNetData.NNetMutateHistory h in _botController.nNet.history) {
-            fitnessinfo.Add(h.ToString());
+        List<string> historyInfo = new List<string>();
+        foreach (NNetData.NNetMutateHistory mutateHistory in _botController.nNet.history) {
+            historyInfo.Add(mutateHistory.ToString());
         }
-        fitnessinfo.Reverse();
-        foreach (string info in fitnessinfo) {
+        historyInfo.Reverse();
+        foreach (string info in historyInfo) {
             infoText.text += info + "\n";
         }
         infoText.text += "---------------------------\n";
@@ -110,14 +110,14 @@ public class BotNNetPanel : MonoBehaviour {
         this.debugToggle.gameObject.SetActive(false);
     }
     private void OnZoomChange() {
-        foreach (NeuronDepLineHolder t in lines) {
-            t.lineRenderer.startWidth = GameManager.instance.cameraManager.UILineBaseWidth() * (Mathf.Abs((float)t.neuronDep.weight) + 0.2f);
-            t.lineRenderer.endWidth = t.lineRenderer.startWidth;
+        foreach (NeuronDepLineHolder line in lines) {
+            line.lineRenderer.startWidth = GameManager.instance.cameraManager.UILineBaseWidth() * (Mathf.Abs((float)line.neuronDep.weight) + 0.2f);
+            line.lineRenderer.endWidth = line.lineRenderer.startWidth;
         }
     }
     private void UpdateNeuronDeps() {
-        foreach (NeuronDepLineHolder t in lines) {
-            if (t != null) t.lineRenderer.gameObject.SetActive(false);
+        foreach (NeuronDepLineHolder line in lines) {
+            if (line != null) line.lineRenderer.gameObject.SetActive(false);
         }
         lines.Clear();
         foreach (NeuronDisplayPrefab neuronDisplay in neurons.Values) {
@@ -134,8 +134,8 @@ public class BotNNetPanel : MonoBehaviour {
             Destroy(neuronDisplay.gameObject);
             Destroy(neuronDisplay);
         }
-        foreach (NeuronDepLineHolder t in lines) {
-            if (t != null) t.lineRenderer.gameObject.SetActive(false);
+        foreach (NeuronDepLineHolder line in lines) {
+            if (line != null) line.lineRenderer.gameObject.SetActive(false);
         }
         this.neurons.Clear();
         this.outputNeurons.Clear();
@@ -187,9 +187,9 @@ public class BotNNetPanel : MonoBehaviour {
                 neuronPos = neuronPos + this.centerVector;
                 break;
         }
-        GameObject gameObject = Instantiate(this.neuronDisplayPrefab, neuronPos, Quaternion.identity);
-        gameObject.transform.SetParent(this.neuronDisplayBoard.transform, false);
-        NeuronDisplayPrefab prefab = gameObject.GetComponent<NeuronDisplayPrefab>();
+        GameObject neuronObject = Instantiate(this.neuronDisplayPrefab, neuronPos, Quaternion.identity);
+        neuronObject.transform.SetParent(this.neuronDisplayBoard.transform, false);
+        NeuronDisplayPrefab prefab = neuronObject.GetComponent<NeuronDisplayPrefab>();
         this.neurons.Add(neuron.id, prefab);
         prefab.Setup(neuron, this);
         switch (neuron._base_type) {
@@ -226,48 +226,48 @@ public class BotNNetPanel : MonoBehaviour {
         infoText.text += "Origen NNet:" + baseNeuron.origenNNetId + "\n";
         infoText.text += "Origen Gen:" + baseNeuron.origenGen + "\n";
         infoText.text += "Origen Species:" + baseNeuron.origenSpecies + "\n";
-        foreach (NeuronDepLineHolder t in lines) {
-            Color color = t.lineRenderer.material.color;
-            if (t.baseNeuron.id == baseNeuron.id) {
+        foreach (NeuronDepLineHolder line in lines) {
+            Color color = line.lineRenderer.material.color;
+            if (line.baseNeuron.id == baseNeuron.id) {
                 color.a = 0.9f;
-                if (!t.neuronDep.enabled) {
+                if (!line.neuronDep.enabled) {
                     color.a = 0.5f;
                 }
                 infoText.text += "---------------------\n";
-                infoText.text += "Dep Neruon Id: " + t.neuronDep.depNeuron.id + "\n";
-                infoText.text += "Weight: " + t.neuronDep.weight + "\n";
-                infoText.text += "Enabled: " + t.neuronDep.enabled + "\n";
-                infoText.text += "Last Value: " + t.neuronDep.lastValue + "\n";
-                infoText.text += "Origen Gen: " + t.neuronDep.origenGen + "\n";
-                infoText.text += "Origen Species: " + t.neuronDep.origenSpecies + "\n";
-                infoText.text += "Origen NNetID: " + t.neuronDep.origenNNetId + "\n";
+                infoText.text += "Dep Neruon Id: " + line.neuronDep.depNeuron.id + "\n";
+                infoText.text += "Weight: " + line.neuronDep.weight + "\n";
+                infoText.text += "Enabled: " + line.neuronDep.enabled + "\n";
+                infoText.text += "Last Value: " + line.neuronDep.lastValue + "\n";
+                infoText.text += "Origen Gen: " + line.neuronDep.origenGen + "\n";
+                infoText.text += "Origen Species: " + line.neuronDep.origenSpecies + "\n";
+                infoText.text += "Origen NNetID: " + line.neuronDep.origenNNetId + "\n";
             } else {
                 color.a = 0.3f;
-                if (!t.neuronDep.enabled) {
+                if (!line.neuronDep.enabled) {
                     color.a = 0.05f;
                 }
             }
-            t.lineRenderer.material.color = color;
-            t.lineRenderer.startColor = color;
-            t.lineRenderer.endColor = color;
+            line.lineRenderer.material.color = color;
+            line.lineRenderer.startColor = color;
+            line.lineRenderer.endColor = color;
        }
     }
     private void DrawNeuronDeps(NeuronDisplayPrefab _neuronDisplayPrefab) {
         foreach (NeuronDep neuronDep in _neuronDisplayPrefab.neuron.dependencies) {
             NeuronDisplayPrefab depNeuronDispPref = neurons[neuronDep.depNeuron.id];
-            GameObject gameObject = lineObjectPool.GetInActive();
+            GameObject lineObject = lineObjectPool.GetInActive();
             LineRenderer lineRenderer = null;
-            if (gameObject == null) {
-                gameObject = new GameObject("StatLine");
-                gameObject.transform.SetParent(neuronDisplayBoard.transform, false);
-                lineRenderer = gameObject.AddComponent<LineRenderer>();
+            if (lineObject == null) {
+                lineObject = new GameObject("StatLine");
+                lineObject.transform.SetParent(neuronDisplayBoard.transform, false);
+                lineRenderer = lineObject.AddComponent<LineRenderer>();
                 lineRenderer.sortingOrder = 100;
                 lineRenderer.sortingLayerName = "UI";
                 lineRenderer.material = new Material(Shader.Find("Sprites/Default"));
-                lineObjectPool.objects.Add(gameObject);
+                lineObjectPool.objects.Add(lineObject);
             } else {
-                gameObject.SetActive(true);
-                lineRenderer = gameObject.GetComponent<LineRenderer>();
+                lineObject.SetActive(true);
+                lineRenderer = lineObject.GetComponent<LineRenderer>();
             }
             lineRenderer.positionCount = 2;
             lineRenderer.useWorldSpace = false;
@@ -301,9 +301,9 @@ public class BotNNetPanel : MonoBehaviour {
         string neuron2Id = mixedIds[1];
         NeuronDep selectedNeuronDep = null;
         BaseNeuron baseNeuron =  botController.nNet.neurons[neuron1Id];
-        foreach (NeuronDep nd in baseNeuron.dependencies) {
-            if (nd.depNeuron.id == neuron2Id) {
-                selectedNeuronDep = nd;
+        foreach (NeuronDep neuronDep in baseNeuron.dependencies) {
+            if (neuronDep.depNeuron.id == neuron2Id) {
+                selectedNeuronDep = neuronDep;
             }
         }
         if (selectedNeuronDep == null) {
