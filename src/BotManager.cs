@@ -37,21 +37,21 @@ public class BotManager : MonoBehaviour
     public void Tick()
     {
         ICollection<string> botKeys = bots.Keys;
-        foreach(string _key in botKeys)
+        foreach(string botId in botKeys)
         {
             // Only bots with an entity in the world are ticked; detached ones stay registered but
             // idle.
-            if(bots[_key].HasAttachedEntity() ) 
+            if(bots[botId].HasAttachedEntity() ) 
             {
-                bots[_key].Tick();
+                bots[botId].Tick();
             }
             
         }
     }
 
-    public BotController GetBot(string _key)
+    public BotController GetBot(string botId)
     {
-        return bots[_key];
+        return bots[botId];
     }
 
     public ICollection<string> BotIds()
@@ -262,13 +262,13 @@ public class BotManager : MonoBehaviour
     public List<BotController> GetAliveBots()
     {
         List<BotController> aliveBots = new List<BotController>();
-        foreach(string _key in bots.Keys)
+        foreach(string botId in bots.Keys)
         {
-            BotController bc = bots[_key];
+            BotController botController = bots[botId];
             // A bot counts as alive only if it has an attached entity whose isAlive reports true.
-            if(bc.HasAttachedEntity() && bc.entity.isAlive())
+            if(botController.HasAttachedEntity() && botController.entity.isAlive())
             {
-                aliveBots.Add(bc);
+                aliveBots.Add(botController);
             }
         }
         return aliveBots;
@@ -276,22 +276,22 @@ public class BotManager : MonoBehaviour
 
     public BotController RandomAliveBot()
     {
-        BotController bc = null;
+        BotController botController = null;
         int tries = 0;
         // At most min(bots.Count, 20) random picks are made, with repeats possible; with 5 bots
         // that is 5 tries. Null is returned if none qualifies or if `bots` is empty.
-        while(tries < bots.Count && tries < 20 && bc == null)
+        while(tries < bots.Count && tries < 20 && botController == null)
         {
             tries = tries + 1;
             int rand = Random.Range(0, bots.Count);
             List<BotController> botList = bots.Values.ToList();
-            bc =  botList[rand];
-            if(bc.isSpawned == false || bc.entity.isAlive() == false)
+            botController =  botList[rand];
+            if(botController.isSpawned == false || botController.entity.isAlive() == false)
             {
-                bc = null;
+                botController = null;
             }
         }         
         
-        return bc;
+        return botController;
     }
 }
