@@ -59,15 +59,15 @@ public abstract class BaseNeuron
         data.origenSpecies = origenSpecies;
         foreach (NeuronDep dep in dependencies)
         {
-            NeuronDepData d = new NeuronDepData();
-            d.depNeuronId = dep.depNeuron.id;
-            d.weight = dep.weight;
-            d.enabled = dep.enabled;
-            d.innovationNumber = dep.innovationNumber;
-            d.origenNNetId = dep.origenNNetId;
-            d.origenGen = dep.origenGen;
-            d.origenSpecies = dep.origenSpecies;
-            data.dependencies.Add(d);
+            NeuronDepData depData = new NeuronDepData();
+            depData.depNeuronId = dep.depNeuron.id;
+            depData.weight = dep.weight;
+            depData.enabled = dep.enabled;
+            depData.innovationNumber = dep.innovationNumber;
+            depData.origenNNetId = dep.origenNNetId;
+            depData.origenGen = dep.origenGen;
+            depData.origenSpecies = dep.origenSpecies;
+            data.dependencies.Add(depData);
         }
         return data;
     }
