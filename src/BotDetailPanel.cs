@@ -52,7 +52,7 @@ public class BotDetailPanel : MonoBehaviour
 	void Start()
 	{
 		this.detailsDefaultButton.onClicked.AddListener( DetailsDefaultButtonClickEvent );
-		this.nNetDefaultButton.onClicked.AddListener( NNetDefaultButton );
+		this.nNetDefaultButton.onClicked.AddListener( NNetDefaultButtonClickEvent );
 
 		this.backButton.onClicked.AddListener( BackButtonClickEvent );
 		this.followButton.onClicked.AddListener( FollowButtonClickEvent );
@@ -72,7 +72,7 @@ public class BotDetailPanel : MonoBehaviour
         RefreshNav();
 	}
 
-	void NNetDefaultButton(){
+	void NNetDefaultButtonClickEvent(){
 		this.displayMode = DisplayMode.NNET;
         RefreshNav();
 	}
@@ -165,39 +165,39 @@ public class BotDetailPanel : MonoBehaviour
 
 		Clear();
     	foreach( List<Vector2> debugPositionTracking in this.botController.debugPositionTracking ){
-	    	Color c = Color.green;
+	    	Color lineColor = Color.green;
 	    	if( botController.entity != null ){
 		    	GameManager.instance.cameraManager.FollowPlayer( botController.entity );
-		    	c = botController.entity.GetComponent<SpriteRenderer>().color;
+		    	lineColor = botController.entity.GetComponent<SpriteRenderer>().color;
 			}
 
 
 		    float r = UnityEngine.Random.Range(0, 255);
 		    float g = UnityEngine.Random.Range(0, 255);
 		    float b = UnityEngine.Random.Range(0, 255);
-    		c.r = r / 255.0f;
-    		c.g = g / 255.0f;
-    		c.b = b / 255.0f;
-    		c.a = 0.5f;
+    		lineColor.r = r / 255.0f;
+    		lineColor.g = g / 255.0f;
+    		lineColor.b = b / 255.0f;
+    		lineColor.a = 0.5f;
 
 			GameObject debugLine = new GameObject("DebugLine");
 			LineRenderer lineRenderer = debugLine.AddComponent<LineRenderer>();
 			lineRenderer.positionCount = debugPositionTracking.Count;
 			lineRenderer.startWidth = 0.25f;
             lineRenderer.endWidth = lineRenderer.startWidth;
-			int a = 0;
+			int positionIndex = 0;
 			foreach( Vector2 v2 in debugPositionTracking ){
 				Vector3 v3 = v2;
 				v3.z = 10;
-				lineRenderer.SetPosition( a, v3 );
-				a += 1;
+				lineRenderer.SetPosition( positionIndex, v3 );
+				positionIndex += 1;
 			}
 		    lineRenderer.sortingOrder = 1;
 		    lineRenderer.sortingLayerName = "UI";
 	        lineRenderer.material = new Material(Shader.Find("Sprites/Default"));
-	        lineRenderer.material.color = c;
-			lineRenderer.startColor = c;
-			lineRenderer.endColor = c;
+	        lineRenderer.material.color = lineColor;
+			lineRenderer.startColor = lineColor;
+			lineRenderer.endColor = lineColor;
 			debugLines.Add( debugLine );
 		}
     }
