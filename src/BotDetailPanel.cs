@@ -119,7 +119,7 @@ public class BotDetailPanel : MonoBehaviour
 			if( botController.botFitnessController != null ){
 				this.scoreText.text = botController.botFitnessController.cumulativeScore.ToString();
 			}
-			this.timeText.text = Mathf.Round((float)this.botController.realGameAge) + "/" + Mathf.Round((float)this.botController.maxLifeExpectancy) + " Sec";
+			this.timeText.text = Mathf.Round((float)this.botController.realGameAge) + "/" + Mathf.Round(this.botController.maxLifeExpectancy) + " Sec";
 
 			this.timerBar.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, rectWidth*((float)this.botController.realGameAge/this.botController.maxLifeExpectancy));
 
@@ -229,7 +229,7 @@ public class BotDetailPanel : MonoBehaviour
 		this.botInfoText.text += "Avg NNet Evaluation Duration MS: \n " + this.botController.avgNNetEvaluateDuration + "\n";
 		this.botInfoText.text += "Spawn Count: " + this.botController.spawnCount + "/" + this.botController.maxSpawnCount + "\n";
 		if( this.botController.realGameAge > 0 ){
-			this.botInfoText.text += "Ticks/Second: " + ((decimal)this.botController.ageTicks / this.botController.realGameAge) + "\n";
+			this.botInfoText.text += "Ticks/Second: " + (this.botController.ageTicks / this.botController.realGameAge) + "\n";
 		}
 		this.botInfoText.text += "Seconds Since Last Tick: " + this.botController.secondsSinceLastTick + "\n";
 		if( this.botController.brainMakerAction != null ){

@@ -148,7 +148,7 @@ public class BotNNetPanel : MonoBehaviour {
         float degrees = 0f;
         switch (neuron._base_type) {
             case "output":
-                degrees = ((float)this.outputNeurons.Count + 0.5f) * this.outputSpacingDeg;
+                degrees = (this.outputNeurons.Count + 0.5f) * this.outputSpacingDeg;
                 neuronPos.y = centerVector.y * 0.8f;
                 neuronPos = Vector2X.Rotate(neuronPos, degrees);
                 neuronPos = neuronPos + this.centerVector;
@@ -173,7 +173,7 @@ public class BotNNetPanel : MonoBehaviour {
                         eyesCounts[eye.eyeData.id]++;
                         break;
                     default:
-                        degrees =  ((float)(this.inputNeurons.Count - eyesCounts.Values.Sum()) + 0.5f) * this.inputSpacingDeg;
+                        degrees =  ((this.inputNeurons.Count - eyesCounts.Values.Sum()) + 0.5f) * this.inputSpacingDeg;
                         break;
                 }
                 neuronPos.y = centerVector.y * distFromCenter;
@@ -181,7 +181,7 @@ public class BotNNetPanel : MonoBehaviour {
                 neuronPos = neuronPos + this.centerVector;
                 break;
             case "hidden":
-                degrees =  ((float)this.hiddenNeurons.Values.Sum(layer => layer.Count) + 0.5f) * this.hiddenNeuronSpacingDeg;
+                degrees =  (this.hiddenNeurons.Values.Sum(layer => layer.Count) + 0.5f) * this.hiddenNeuronSpacingDeg;
                 neuronPos.y = centerVector.y * 0.4f;
                 neuronPos = Vector2X.Rotate(neuronPos, degrees);
                 neuronPos = neuronPos + this.centerVector;

@@ -41,7 +41,7 @@ public class BotSingleButton : MonoBehaviour
         if (bot.botFitnessController != null) {
             scoreText.text = bot.botFitnessController.cumulativeScore.ToString();
             if (timeText != null) {
-                timeText.text = Mathf.Round((float)bot.realGameAge) + "/" + Mathf.Round((float)bot.maxLifeExpectancy) + " Sec";
+                timeText.text = Mathf.Round((float)bot.realGameAge) + "/" + Mathf.Round(bot.maxLifeExpectancy) + " Sec";
             }
         }
     }
