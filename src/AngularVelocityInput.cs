@@ -30,8 +30,7 @@ public class AngularVelocityInput : InputNeuron {
 
     public override NeuronData ToData()
     {
-        NeuronData data = base.ToData();
-        return data;
+        return base.ToData();
     }
 
     public override void ParseData(NeuronData neuronData)

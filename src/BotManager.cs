@@ -36,8 +36,7 @@ public class BotManager : MonoBehaviour
 
     public void Tick()
     {
-        ICollection<string> botKeys = bots.Keys;
-        foreach(string botId in botKeys)
+        foreach(string botId in bots.Keys)
         {
             // Only bots with an entity in the world are ticked; detached ones stay registered but
             // idle.
@@ -118,8 +117,6 @@ public class BotManager : MonoBehaviour
         {
             if(longStoredBots.ContainsKey(cleanupId))
             {
-                BotController lingeringBotController = longStoredBots[cleanupId];
-                lingeringBotController = null;
                 longStoredBots.Remove(cleanupId);
             }
             else
@@ -255,7 +252,6 @@ public class BotManager : MonoBehaviour
 
         // The action, including the similarity score, stays on the bot for later use.
         botController.brainMakerAction = brainMakerAction;
-        brainMakerAction = null;
         return botController;
     }
 

@@ -82,7 +82,7 @@ public class BotNNetPanel : MonoBehaviour {
             this.hiddenNeuronSpacingDeg = 360f / hiddenNeuronCount;
         }
         foreach (BaseNeuron neuron in _botController.nNet.neurons.Values) {
-            NeuronDisplayPrefab neuronDisplayPrefab = this.InitNeuron(neuron);
+            this.InitNeuron(neuron);
         }
         this.UpdateNeuronDeps();
         DiagnosticManager.NNetDebugData data = GameManager.instance.diagnosticManager.DebugNNet(
