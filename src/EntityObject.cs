@@ -82,18 +82,15 @@ public abstract class EntityObject : CTBaseObservableGameObject, ICTGameObject
         var evt = new WorldHealthChangeEvent("HEALTH_CHANGE", this, healthChangeEvent);
         onHealthChange.Invoke(evt);
         onWorldEvent.Invoke(evt);
-        evt = null;
-        WorldIDiedEvent evt2 = null;
         if (health <= 0)
         {
             health = 0;
             if (!hasBeenDestroyed)
             {
-                evt2 = new WorldIDiedEvent("I_DIED", this, healthChangeEvent);
-                onDestroy.Invoke(evt2);
-                onWorldEvent.Invoke(evt2);
+                WorldIDiedEvent diedEvent = new WorldIDiedEvent("I_DIED", this, healthChangeEvent);
+                onDestroy.Invoke(diedEvent);
+                onWorldEvent.Invoke(diedEvent);
                 DetachMe();
-                evt2 = null;
             }
             hasBeenDestroyed = true;
         }
@@ -229,8 +226,7 @@ public abstract class EntityObject : CTBaseObservableGameObject, ICTGameObject
 
     public virtual TrainingRoomData.EntityData ToEntityData()
     {
-        TrainingRoomData.EntityData EntityData = new TrainingRoomData.EntityData(transform.position.x, transform.position.y, _real_type);
-        return EntityData;
+        return new TrainingRoomData.EntityData(transform.position.x, transform.position.y, _real_type);
     }
 
     public virtual void ParseData(TrainingRoomData.EntityData entityData)
