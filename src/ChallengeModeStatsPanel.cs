@@ -142,9 +142,8 @@ public class ChallengeModeStatsPanel : MonoBehaviour, IPointerEnterHandler, IPoi
     /// the board and registers it in the pool. Either way the text is activated, positioned and
     /// given the message.
     /// </summary>
-    public Text DrawText(string message, Vector3 vector, Color color) {
+    public Text DrawText(string message, Vector3 position, Color color) {
         GameObject statsTextGameObject = textObjectPool.GetInActive();
-        Vector3 position = vector;
         Text text = null;
 
         if (statsTextGameObject == null) {          
@@ -342,9 +341,7 @@ public class ChallengeModeStatsPanel : MonoBehaviour, IPointerEnterHandler, IPoi
         lineRenderer.endWidth = lineRenderer.startWidth;
 
         for (int i = 0; i < vectors.Count; i++) {
-            Vector3 point = vectors[i];
-            
-            lineRenderer.SetPosition(i, point);
+            lineRenderer.SetPosition(i, vectors[i]);
         }
         
         // Colour        
