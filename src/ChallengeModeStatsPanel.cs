@@ -182,9 +182,9 @@ public class ChallengeModeStatsPanel : MonoBehaviour, IPointerEnterHandler, IPoi
             this.gameMode = (ChallengeBasicGameMode) GameManager.instance.gameMode;
 
         // Clear lines
-        foreach (GameObject gameObject in this.lines) {
-            if (gameObject != null) {
-                gameObject.gameObject.SetActive(false);
+        foreach (GameObject line in this.lines) {
+            if (line != null) {
+                line.SetActive(false);
             }
         }
         this.lines.Clear();
