@@ -19,10 +19,10 @@ public class EntityCollectFitnessRule : BotFitnessController.BotFitnessRule
         botFitnessScoreEvent.maxLifeExpectancyEffect = botFitnessRuleData.maxLifeExpectancyEffect;
         if (!botFitnessRuleData.yMultipier.Equals(-1)) {
             // Make the score influance by how 'successful' movment was
-            float lV = ((Player)worldEvent.self).startVector.y;
-            float mXY = Mathf.Pow(botFitnessRuleData.yMultipier, worldEvent.entityObject.transform.position.y - lV);
-            botFitnessScoreEvent.scoreEffect *= mXY;
-            botFitnessScoreEvent.maxLifeExpectancyEffect = (int)Mathf.Round(botFitnessScoreEvent.maxLifeExpectancyEffect * mXY);
+            float startY = ((Player)worldEvent.self).startVector.y;
+            float multiplier = Mathf.Pow(botFitnessRuleData.yMultipier, worldEvent.entityObject.transform.position.y - startY);
+            botFitnessScoreEvent.scoreEffect *= multiplier;
+            botFitnessScoreEvent.maxLifeExpectancyEffect = (int)Mathf.Round(botFitnessScoreEvent.maxLifeExpectancyEffect * multiplier);
         }
         botFitnessScoreEvent.notes = botFitnessRuleData.eventType + " - " + worldEvent.entityObject._real_type;
         return botFitnessScoreEvent;
