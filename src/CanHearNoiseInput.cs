@@ -21,17 +21,17 @@ public class CanHearNoiseInput : InputNeuron {
         // The value is reset first, so only the events held in tickEvents at this call count.
         _lastValue = 0;
 
-        foreach (WorldEvent we in bot.tickEvents )
+        foreach (WorldEvent worldEvent in bot.tickEvents )
         {
-            if (we.eventType == "NOISE_ENTER")
+            if (worldEvent.eventType == "NOISE_ENTER")
             {
                // Every event tagged NOISE_ENTER must really be a WorldNoiseEvent, or this cast
                // throws.
-               WorldNoiseEvent wne = (WorldNoiseEvent)we;
-                if (wne.noiseObject.pitch == pitch)
+               WorldNoiseEvent noiseEvent = (WorldNoiseEvent)worldEvent;
+                if (noiseEvent.noiseObject.pitch == pitch)
                 {
                     // Volumes are summed without a cap: two matches of 0.3 and 0.5 give 0.8.
-                    _lastValue += wne.noiseObject.volume;
+                    _lastValue += noiseEvent.noiseObject.volume;
                 }
 
 
