@@ -91,15 +91,15 @@ public class Eye : CTBaseMonoBehavior
         // (1,0) and end (5,0), each rotated by +30 and -30, which forms a quad from the near edge
         // to the far edge. The corners run in order around the outline, and they are local, so the
         // player rotation copied in Update turns the whole cone.
-        Vector2[] pData = new Vector2[4];
+        Vector2[] points = new Vector2[4];
         Vector2 startPos = new Vector2(eyeData.startDistance, 0);
         Vector2 endPos = new Vector2(eyeData.visionDistance + eyeData.startDistance, 0);
         float rot = eyeData.angle;
-        pData[0] = startPos.Rotate(rot + eyeData.angularSpread);
-        pData[1] = endPos.Rotate(rot + eyeData.angularSpread);
-        pData[2] = endPos.Rotate(rot - eyeData.angularSpread);
-        pData[3] = startPos.Rotate(rot - eyeData.angularSpread);
-        this.polygonCollider2D.points = pData;
+        points[0] = startPos.Rotate(rot + eyeData.angularSpread);
+        points[1] = endPos.Rotate(rot + eyeData.angularSpread);
+        points[2] = endPos.Rotate(rot - eyeData.angularSpread);
+        points[3] = startPos.Rotate(rot - eyeData.angularSpread);
+        this.polygonCollider2D.points = points;
     }
 
     void Update()
