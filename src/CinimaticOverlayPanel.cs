@@ -99,8 +99,8 @@ public class CinimaticOverlayPanel : MonoBehaviour
             if (botController.entity) {
                 // The camera keeps its own z but takes the bot's x, y and rotation, so the view
                 // turns with the bot.
-                var myVector = new Vector3(botController.entity.transform.position.x, botController.entity.transform.position.y, GameManager.instance.cameraManager.camera.transform.position.z);  
-                GameManager.instance.cameraManager.camera.transform.SetPositionAndRotation(myVector, botController.entity.transform.localRotation);
+                var cameraPosition = new Vector3(botController.entity.transform.position.x, botController.entity.transform.position.y, GameManager.instance.cameraManager.camera.transform.position.z);  
+                GameManager.instance.cameraManager.camera.transform.SetPositionAndRotation(cameraPosition, botController.entity.transform.localRotation);
             }
 
             return;
@@ -113,16 +113,16 @@ public class CinimaticOverlayPanel : MonoBehaviour
         GameManager.instance.cameraManager.onZoomChange.Invoke();
 
         // Fade out the backgroundImage
-        Color backgroundImageColor2 = this.backgroundImage.color;
+        Color backgroundColor = this.backgroundImage.color;
         // Background alpha falls by dt / 8 per step, so it is gone 8 seconds after the zoom-out
         // starts.
-        backgroundImageColor2.a -= Time.fixedDeltaTime / backgroundFadeDuration;
-        this.backgroundImage.color = backgroundImageColor2;
+        backgroundColor.a -= Time.fixedDeltaTime / backgroundFadeDuration;
+        this.backgroundImage.color = backgroundColor;
 
         // Follow the bot with the camera and rotate the neural layer with it
         if (botController.entity) {
-            var myVector = new Vector3(botController.entity.transform.position.x, botController.entity.transform.position.y, GameManager.instance.cameraManager.camera.transform.position.z);  
-            GameManager.instance.cameraManager.camera.transform.position = myVector;
+            var cameraPosition = new Vector3(botController.entity.transform.position.x, botController.entity.transform.position.y, GameManager.instance.cameraManager.camera.transform.position.z);  
+            GameManager.instance.cameraManager.camera.transform.position = cameraPosition;
             
             this.neuronDispZoom.transform.SetPositionAndRotation(this.neuronDispZoom.transform.position, botController.entity.transform.localRotation);
         }
