@@ -60,16 +60,16 @@ public class EntityFilterForm : MonoBehaviour
         entitySingle.SetActive(true);
         entitySingle.transform.SetParent(entityMultiSelectScrollViewContent, false);
 
-        Toggle statToggle = entitySingle.GetComponentInChildren<Toggle>();
+        Toggle entityToggle = entitySingle.GetComponentInChildren<Toggle>();
         // The toggle's name is the entity name and is the key matched against entityTypes.
-        statToggle.name = entityName;
+        entityToggle.name = entityName;
 
         Text toggleText = entitySingle.GetComponentInChildren<Text>();
         toggleText.text = entityName;
 
-        statToggle.isOn = _entityFilterData.entityTypes.Contains(statToggle.name);
+        entityToggle.isOn = _entityFilterData.entityTypes.Contains(entityToggle.name);
         
-        this.entityToggles.Add(statToggle);
+        this.entityToggles.Add(entityToggle);
     }
 
     private void ChangeEvent() {
