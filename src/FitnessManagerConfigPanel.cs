@@ -55,10 +55,10 @@ public class FitnessManagerConfigPanel : MonoBehaviour
         button.transform.SetParent(null);
         button.SetActive(true);
         button.transform.SetParent(botFitnessRuleScrollViewContent, false);
-        FitnessRuleButton FitnessRuleButton = button.GetComponent<FitnessRuleButton>();
-        FitnessRuleButton.Setup(_botFitnessRule);
-        FitnessRuleButton.onSelect.AddListener(BotFitnessRuleButtonSelectEvent);
-        botFitnessRuleButtons.Add(FitnessRuleButton);
+        FitnessRuleButton fitnessRuleButton = button.GetComponent<FitnessRuleButton>();
+        fitnessRuleButton.Setup(_botFitnessRule);
+        fitnessRuleButton.onSelect.AddListener(BotFitnessRuleButtonSelectEvent);
+        botFitnessRuleButtons.Add(fitnessRuleButton);
     }
 
     private void BotFitnessRuleButtonSelectEvent(FitnessManagerConfigData.BotFitnessRuleData botFitnessRule)
