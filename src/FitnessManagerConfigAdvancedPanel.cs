@@ -62,8 +62,8 @@ public class FitnessManagerConfigAdvancedPanel : MonoBehaviour
 
         for (int i = 0; i < globalSpeciesSortModeDropdown.options.Count; i++)
         {
-            var eventOption = globalSpeciesSortModeDropdown.options[i];
-            if (eventOption.text == GameManager.instance.trainingRoomData.fitnessManagerConfigData.globalSpeciesSortMode)
+            var sortModeOption = globalSpeciesSortModeDropdown.options[i];
+            if (sortModeOption.text == GameManager.instance.trainingRoomData.fitnessManagerConfigData.globalSpeciesSortMode)
             {
                 globalSpeciesSortModeDropdown.value = i;
             }
