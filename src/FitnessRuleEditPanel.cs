@@ -90,7 +90,7 @@ public class FitnessRuleEditPanel : MonoBehaviour
         UpdateFilterForm(-1);
     }
 
-    public void UpdateFilterForm(int arg0)
+    public void UpdateFilterForm(int selectedIndex)
     {
         if (eventTypeDropdown.options.Count == 0)
             return;
