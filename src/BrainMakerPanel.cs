@@ -29,8 +29,8 @@ public class BrainMakerPanel : MonoBehaviour {
     public InputField BREED_ACTION_interSpeciesInputField;
     public InputField accellerateMutationAsSpeciesGetsStaleRateInputField;
     private void Start() {
-        closeButton.onClick.AddListener(new UnityEngine.Events.UnityAction(CloseButtonClickEvent));
-        updateButton.onClick.AddListener(new UnityEngine.Events.UnityAction(UpdateButtonClickEvent));
+        closeButton.onClick.AddListener(CloseButtonClickEvent);
+        updateButton.onClick.AddListener(UpdateButtonClickEvent);
     }
     public void Show() {
         GameManager.instance.menuManager.HideOverlays();
