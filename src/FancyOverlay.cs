@@ -13,7 +13,7 @@ public class FancyOverlay : MonoBehaviour
         var scaleRect = rectTransform.rect;
         scaleRect.width = topRightCoords.x;
         scaleRect.height = topRightCoords.y;
-        gameObject.transform.gameObject.transform.localScale = topRightCoords;
+        transform.localScale = topRightCoords;
     }
 
     void Update()
