@@ -113,8 +113,8 @@ public class LineChartPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 				timeLineCurser.points.Clear();
 			}
 			
-			timeLineCurser.points.Add ((Vector3)pointStart);
-			timeLineCurser.points.Add ((Vector3)pointEnd);
+			timeLineCurser.points.Add (pointStart);
+			timeLineCurser.points.Add (pointEnd);
 			
 			DrawLine (timeLineCurser);
 
@@ -143,13 +143,13 @@ public class LineChartPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 			float lastY = -1;
 			foreach (LineData l in lineDatas) {
 				if(l.hoverDisplayText != null){
-					Vector2 tempPostition = (Vector2)l.hoverDisplayText.transform.localPosition;
+					Vector2 tempPostition = l.hoverDisplayText.transform.localPosition;
 					if(lastY.Equals(-1) || tempPostition.y - 30 > lastY){
 						lastY = tempPostition.y;
 					}else{
 						tempPostition.y = lastY + 30;
 						lastY = tempPostition.y;
-						l.hoverDisplayText.transform.localPosition = (Vector3)tempPostition;
+						l.hoverDisplayText.transform.localPosition = tempPostition;
 					}
 
 				}
@@ -311,8 +311,8 @@ public class LineChartPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 		
 
 		l.points = new List<Vector3>{
-			(Vector3)pointStart,
-			(Vector3)pointEnd
+			pointStart,
+			pointEnd
 		}; 
 		
 		l.color = CTColor.Grey1;
@@ -368,7 +368,7 @@ public class LineChartPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 	}
 
 	public Vector3 ConvertDataToScreenPoint(Vector3 vector3){
-		return (Vector3)new Vector2 (xInc * (vector3.x - minX), yInc * (vector3.y - minY));
+		return new Vector2 (xInc * (vector3.x - minX), yInc * (vector3.y - minY));
 	}
 
 	public void MarkDirty()

@@ -52,7 +52,7 @@ public class NeuronDisplayPrefab : MonoBehaviour, IPointerEnterHandler, IPointer
 
 
 		float angle = Vector2.Angle (dep.transform.position, transform.position);
-		GameObject connector = (GameObject)Instantiate (neuronDepPrefab, transform.position, Quaternion.Euler (new Vector3 (0, 0, angle)));
+		GameObject connector = Instantiate (neuronDepPrefab, transform.position, Quaternion.Euler (new Vector3 (0, 0, angle)));
 
 		connector.transform.SetParent (botNNetPanel.neuronDisplayBoard.transform, false);
 
