@@ -27,8 +27,7 @@ public class HealthInput : InputNeuron {
 
     public override NeuronData ToData()
     {
-        NeuronData data = base.ToData();
-        return data;
+        return base.ToData();
     }
 
     public override void ParseData(NeuronData neuronData)

@@ -29,8 +29,7 @@ public class LifespanInput : InputNeuron {
 
     public override NeuronData ToData()
     {
-        NeuronData data = base.ToData();
-        return data;
+        return base.ToData();
     }
 
     public override void ParseData(NeuronData neuronData)

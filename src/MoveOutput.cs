@@ -65,8 +65,7 @@ public class MoveOutput : OutputNeuron {
 
     public override NeuronData ToData()
     {
-        NeuronData data = base.ToData();
-        return data;
+        return base.ToData();
     }
 
     public override void ParseData(NeuronData neuronData)
