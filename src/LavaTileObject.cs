@@ -38,7 +38,6 @@ public class LavaTileObject : TileObject {
     }
 
     public void TestDamage(EntityObject entityObject) {
-        Vector2 v = (Vector2)entityObject.transform.position - (Vector2)transform.position;
         // Entities with a positive z are skipped; only those at z 0 or below are hit.
         if(entityObject.transform.position.z > 0) {
             return;
