@@ -135,8 +135,8 @@ public class LevelBuilderMainPanel : MonoBehaviour, IPointerDownHandler, IPointe
                 lineRenderer.endColor= color;
             }
 
-            Vector3 dragStartPos2 = Camera.main.ScreenToWorldPoint(dragStartPos);
-            Vector2 dragStartTileIndex = new Vector2(Mathf.Round(dragStartPos2.x), Mathf.Round(dragStartPos2.y));
+            Vector3 dragStartWorldPos = Camera.main.ScreenToWorldPoint(dragStartPos);
+            Vector2 dragStartTileIndex = new Vector2(Mathf.Round(dragStartWorldPos.x), Mathf.Round(dragStartWorldPos.y));
 
             ClearPreview();
 
@@ -145,13 +145,13 @@ public class LevelBuilderMainPanel : MonoBehaviour, IPointerDownHandler, IPointe
             Vector3 mouseUpTileIndex = new Vector3(Mathf.Round(mouseUpPos.x), Mathf.Round(mouseUpPos.y), Mathf.Round(mouseUpPos.z));
 
             lineRenderer.SetPosition(0, p);
-            p = new Vector2(Mathf.Round(dragStartPos2.x), Mathf.Round(mouseUpTileIndex.y));
+            p = new Vector2(Mathf.Round(dragStartWorldPos.x), Mathf.Round(mouseUpTileIndex.y));
             lineRenderer.SetPosition(1, p);
 
             p = new Vector2(Mathf.Round(mouseUpTileIndex.x), Mathf.Round(mouseUpTileIndex.y));
             lineRenderer.SetPosition(2, p);
 
-            p = new Vector2(Mathf.Round(mouseUpTileIndex.x), Mathf.Round(dragStartPos2.y));
+            p = new Vector2(Mathf.Round(mouseUpTileIndex.x), Mathf.Round(dragStartWorldPos.y));
             lineRenderer.SetPosition(3, p);
 
             p = dragStartTileIndex;
@@ -201,12 +201,12 @@ public class LevelBuilderMainPanel : MonoBehaviour, IPointerDownHandler, IPointe
 
     void ClearPreview()
     {
-        foreach (GameObject gameObject2 in previewGameObjects)
+        foreach (GameObject previewGameObject in previewGameObjects)
         {
-            if (gameObject2 != null)
+            if (previewGameObject != null)
             {
-                gameObject2.SetActive(false);
-                Destroy(gameObject2);
+                previewGameObject.SetActive(false);
+                Destroy(previewGameObject);
             }
         }
         previewGameObjects.Clear();
@@ -257,17 +257,17 @@ public class LevelBuilderMainPanel : MonoBehaviour, IPointerDownHandler, IPointe
         switch (GameManager.instance.menuManager.levelBuilderSidebar.levelBuilderGameObjectSelectButton.gameObjectType)
         {
             case "entity":
-                Vector3 dragStartPos2 = Camera.main.ScreenToWorldPoint(dragStartPos);
+                Vector3 dragStartWorldPos = Camera.main.ScreenToWorldPoint(dragStartPos);
                 string gameObjectName = GameManager.instance.menuManager.levelBuilderSidebar.levelBuilderGameObjectSelectButton.gameObjectPrefab.name;
-                gameObject = GameManager.instance.boardManager.AddEntity(gameObjectName, new Vector3(dragStartPos2.x, dragStartPos2.y));
+                gameObject = GameManager.instance.boardManager.AddEntity(gameObjectName, new Vector3(dragStartWorldPos.x, dragStartWorldPos.y));
 
                 EntityObject entityObject = gameObject.GetComponent<EntityObject>();
                 GameManager.instance.menuManager.levelBuilderSelectedEntityPanel.Show(new List<EntityObject> { entityObject });
                 break;
             case "tile":
                 foreach (var tileGameObject in previewGameObjects) {
-                    string gameObjectName2 = GameManager.instance.menuManager.levelBuilderSidebar.levelBuilderGameObjectSelectButton.gameObjectPrefab.name;
-                    gameObject = GameManager.instance.boardManager.AddTile(gameObjectName2, new Vector3(tileGameObject.transform.position.x, tileGameObject.transform.position.y));
+                    string tileName = GameManager.instance.menuManager.levelBuilderSidebar.levelBuilderGameObjectSelectButton.gameObjectPrefab.name;
+                    gameObject = GameManager.instance.boardManager.AddTile(tileName, new Vector3(tileGameObject.transform.position.x, tileGameObject.transform.position.y));
                 }
                 break;
         }

@@ -96,12 +96,12 @@ public class LineChartPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
 			calculatedX = (int)Mathf.Round((localPoint.x / xInc) + minX);
 
-			float test_x = ((localPoint.x / xInc) + minX);
+			float cursorX = ((localPoint.x / xInc) + minX);
 
 
 
-			Vector2 pointStart = new Vector2(test_x, minY);
-			Vector2 pointEnd = new Vector2(test_x, maxY);
+			Vector2 pointStart = new Vector2(cursorX, minY);
+			Vector2 pointEnd = new Vector2(cursorX, maxY);
 
 			if (timeLineCurser == null) {
 				timeLineCurser = new LineData();

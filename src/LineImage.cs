@@ -34,9 +34,9 @@ public class LineImage : CTBaseMonoBehavior, IPointerEnterHandler, IPointerExitH
     {
         isOver = true;
         color = image.color;
-        Color a = image.color;
-        a.a = image.color.a * 0.5f;
-        image.color = a;
+        Color fadedColor = image.color;
+        fadedColor.a = image.color.a * 0.5f;
+        image.color = fadedColor;
     }
 
     #endregion

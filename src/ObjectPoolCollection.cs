@@ -44,16 +44,16 @@ public class ObjectPoolCollection
 
     public int GetInActiveCount()
     {
-        int i = 0;
+        int count = 0;
         foreach (GameObject g in this.objects)
         {
             if (g != null && !g.activeInHierarchy)
             {
-                i++;
+                count++;
             }
         }
 
-        return i;
+        return count;
     }
 
 }

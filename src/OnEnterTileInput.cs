@@ -28,10 +28,10 @@ public class OnEnterTileInput : InputNeuron {
         // With no tile at that spot the value stays 0.
         if (tile != null)
         {
-            string to_type = tile.GetRealType();
+            string tileType = tile.GetRealType();
 
 
-            if (to_type == tileClass)
+            if (tileType == tileClass)
             {
                 this._lastValue = 1f;
             }

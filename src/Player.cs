@@ -68,10 +68,10 @@ public class Player : EntityObject
                         obj = GameManager.instance.boardManager.AddMisc("BotPart" + i + "Corps", transform.position, Quaternion.identity);
                         sr = obj.GetComponent<SpriteRenderer>();
                         sr.color = bot.botBiology.color;
-                        Rigidbody2D rigidbody2D = obj.GetComponent<Rigidbody2D>();
+                        Rigidbody2D partRigidbody2D = obj.GetComponent<Rigidbody2D>();
                         Vector2 rndVector = new Vector2(5f, 0);
                         rndVector = Vector2X.Rotate(rndVector, angle + 180 + Random.Range(-30, 30));
-                        rigidbody2D.velocity = rndVector;
+                        partRigidbody2D.velocity = rndVector;
                     }
                     break;
             }
