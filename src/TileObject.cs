@@ -51,7 +51,7 @@ public class TileObject : CTBaseObservableGameObject, ICTGameObject {
 
         // Looks at the tile one row up. The (int) casts truncate toward zero, so 2.9 becomes 2 and
         // -0.5 becomes 0.
-        TileObject ha = GameManager.instance.boardManager.GetTile(
+        TileObject tileAbove = GameManager.instance.boardManager.GetTile(
             (int)transform.position.x,
             (int)transform.position.y+1
         );
@@ -59,12 +59,12 @@ public class TileObject : CTBaseObservableGameObject, ICTGameObject {
 
         // A shadow is added only when that neighbour is taller; it is parented to this tile with a
         // 0.8 vertical offset.
-        if(ha != null && ha.z2D > z2D) {
-            GameObject sh = GameManager.instance.boardManager.AddMisc("ShadowObject", transform.position, Quaternion.identity);
-            ShadowObject cc = sh.GetComponent<ShadowObject>();
-            cc.transform.SetParent(transform, false);
-            cc.Attach(gameObject, new Vector3(0f, .8f));
-            cc.MakeMaskable();
+        if(tileAbove != null && tileAbove.z2D > z2D) {
+            GameObject shadowGameObject = GameManager.instance.boardManager.AddMisc("ShadowObject", transform.position, Quaternion.identity);
+            ShadowObject shadowObject = shadowGameObject.GetComponent<ShadowObject>();
+            shadowObject.transform.SetParent(transform, false);
+            shadowObject.Attach(gameObject, new Vector3(0f, .8f));
+            shadowObject.MakeMaskable();
         }
 
         
@@ -170,13 +170,13 @@ public class TileObject : CTBaseObservableGameObject, ICTGameObject {
             // Returns 1 when the observer's bot memory records entering this tile; otherwise it
             // falls through to the base answer.
             case "CAN_SEE_TILE_PREV_ENTERED":
-            BotMemory.BotTileMemory btm = observerPlayer.bot.memory.GetTileMemory(
+            BotMemory.BotTileMemory tileMemory = observerPlayer.bot.memory.GetTileMemory(
                 (int)transform.position.x,
                 (int)transform.position.y
             );
 
-            if(btm != null) {
-                if(btm.hasEntered) {
+            if(tileMemory != null) {
+                if(tileMemory.hasEntered) {
                     return 1f;
                 }
             }
