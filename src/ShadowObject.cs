@@ -54,12 +54,12 @@ public class ShadowObject : CTBaseMonoBehavior
 
         spriteRenderer = GetComponent<SpriteRenderer>();
 
-        SpriteRenderer playerRenderer = attachedGameObject.GetComponent<SpriteRenderer>();
-        spriteRenderer.sprite = playerRenderer.sprite;
+        SpriteRenderer attachedRenderer = attachedGameObject.GetComponent<SpriteRenderer>();
+        spriteRenderer.sprite = attachedRenderer.sprite;
         // Each call adds another SpriteMask to the target, and the target must have a
         // SpriteRenderer.
         SpriteMask mask = attachedGameObject.AddComponent<SpriteMask>();
-        mask.sprite = playerRenderer.sprite;
+        mask.sprite = attachedRenderer.sprite;
     }
 
     public void DestroyEvent(WorldEvent worldEvent)
