@@ -21,15 +21,15 @@ public class UILineRenderer : MonoBehaviour
         //create parent game object
         //link them as child and parent
 
-        GameObject linemanner = (GameObject)Instantiate(prefab, v2, Quaternion.identity);
-        linemanner.transform.SetParent(transform, false);
+        GameObject line = (GameObject)Instantiate(prefab, v2, Quaternion.identity);
+        line.transform.SetParent(transform, false);
 
         //distance between 2 position vector
         Vector2 distance = v2 - v1;
 
         //set size of the line
-        RectTransform rt = linemanner.GetComponent<RectTransform>();
-        rt.sizeDelta = new Vector2(distance.magnitude / linemanner.GetComponent<Image>().canvas.scaleFactor, width);
+        RectTransform rt = line.GetComponent<RectTransform>();
+        rt.sizeDelta = new Vector2(distance.magnitude / line.GetComponent<Image>().canvas.scaleFactor, width);
         rt.pivot = new Vector2(0, 0.5f);
 
         //set rotation
