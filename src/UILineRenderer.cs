@@ -21,7 +21,7 @@ public class UILineRenderer : MonoBehaviour
         //create parent game object
         //link them as child and parent
 
-        GameObject line = (GameObject)Instantiate(prefab, v2, Quaternion.identity);
+        GameObject line = Instantiate(prefab, v2, Quaternion.identity);
         line.transform.SetParent(transform, false);
 
         //distance between 2 position vector

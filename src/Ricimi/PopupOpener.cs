@@ -21,7 +21,7 @@ namespace Ricimi
 
         public virtual void OpenPopup()
         {
-            var popup = (GameObject)Instantiate(popupPrefab);
+            var popup = Instantiate(popupPrefab);
             popup.SetActive(true);
             popup.transform.localScale = Vector3.zero;
             popup.transform.SetParent(m_canvas.transform, false);
