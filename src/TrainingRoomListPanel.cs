@@ -87,10 +87,10 @@ public class TrainingRoomListPanel : MonoBehaviour
     public void Show() { 
         this.gameObject.SetActive(true);
 
-        foreach (TrainingRoomSingleButton t in trainingRoomSingleButtons) {
-            if (t != null) {
-                Destroy(t.gameObject);
-                Destroy(t);
+        foreach (TrainingRoomSingleButton trainingRoomSingleButton in trainingRoomSingleButtons) {
+            if (trainingRoomSingleButton != null) {
+                Destroy(trainingRoomSingleButton.gameObject);
+                Destroy(trainingRoomSingleButton);
             }
         }
         trainingRoomSingleButtons.Clear();
@@ -98,15 +98,15 @@ public class TrainingRoomListPanel : MonoBehaviour
 
         for (int i = 0; i < GameManager.instance.chaosTrainerData.trainingRooms.Count; i++)
         {
-            GameObject g = Instantiate(prefab);
-            g.transform.SetParent(null);
-            g.SetActive(true);
-            g.transform.SetParent(contentPanel, false);
+            GameObject buttonObject = Instantiate(prefab);
+            buttonObject.transform.SetParent(null);
+            buttonObject.SetActive(true);
+            buttonObject.transform.SetParent(contentPanel, false);
 
-            TrainingRoomSingleButton t = g.GetComponent<TrainingRoomSingleButton>();
-            t.Setup(GameManager.instance.chaosTrainerData.trainingRooms[i], this);
-            trainingRoomSingleButtons.Add(t);
-            t.onTrainingRoomSelected.AddListener(SelectTrainingRoom);
+            TrainingRoomSingleButton trainingRoomSingleButton = buttonObject.GetComponent<TrainingRoomSingleButton>();
+            trainingRoomSingleButton.Setup(GameManager.instance.chaosTrainerData.trainingRooms[i], this);
+            trainingRoomSingleButtons.Add(trainingRoomSingleButton);
+            trainingRoomSingleButton.onTrainingRoomSelected.AddListener(SelectTrainingRoom);
         }
     }
 

@@ -12,8 +12,8 @@ public class TrainingRoomStateLoadButton : MonoBehaviour
 
     public void Setup(string _filePath, TrainingRoomStateManagmentPanel _trainingRoomStateManagmentPanel) {
         this.filePath = _filePath;
-        var g = this.GetComponentInChildren<Text>();
-        g.text = this.filePath;
+        var label = this.GetComponentInChildren<Text>();
+        label.text = this.filePath;
     }
 
     // Start is called before the first frame update

@@ -39,15 +39,15 @@ public class TrainingRoomStateManagmentPanel : MonoBehaviour
 
         foreach (string filePath in saveStates)
         {
-            GameObject g = Instantiate(this.buttonPrefab);
-            g.transform.SetParent(null);
-            g.SetActive(true);
-            g.transform.SetParent(contentPanel, false);
+            GameObject buttonObject = Instantiate(this.buttonPrefab);
+            buttonObject.transform.SetParent(null);
+            buttonObject.SetActive(true);
+            buttonObject.transform.SetParent(contentPanel, false);
 
-            TrainingRoomStateLoadButton b = g.GetComponent<TrainingRoomStateLoadButton>();
-            b.Setup(filePath, this);
-            b.onTrainingRoomSelected.AddListener(SaveStateSelectedClickEvent);
-            this.saveStateButtons.Add(b);
+            TrainingRoomStateLoadButton loadButton = buttonObject.GetComponent<TrainingRoomStateLoadButton>();
+            loadButton.Setup(filePath, this);
+            loadButton.onTrainingRoomSelected.AddListener(SaveStateSelectedClickEvent);
+            this.saveStateButtons.Add(loadButton);
         }
 
 
