@@ -29,10 +29,10 @@ public class TrainingRoomEditPanel : MonoBehaviour
         InputField input_field = trainingRoomNameInputField.GetComponent<InputField>();
         string input_field_text = input_field.text;
 
-        string rgx_txt = Regex.Replace(input_field_text, "[^a-zA-Z0-9 -]", string.Empty);
+        string fileName = Regex.Replace(input_field_text, "[^a-zA-Z0-9 -]", string.Empty);
 
         if(GameManager.instance.trainingRoomData == null)
-            SetupTemplate(GameManager.instance.trainingRoomData = GameManager.instance.chaosTrainerData.CreateTraingingRoom(rgx_txt, input_field_text));
+            SetupTemplate(GameManager.instance.trainingRoomData = GameManager.instance.chaosTrainerData.CreateTraingingRoom(fileName, input_field_text));
         else
             GameManager.instance.trainingRoomData.name = input_field_text;
 
