@@ -32,36 +32,36 @@ public class SpeechBubble : CTBaseMonoBehavior
     public void Setup(GameObject _attachedGameObject, int pitch)
     {
         this.attachedGameObject = _attachedGameObject;
-        Sprite _sprite = null;
+        Sprite symbol = null;
         // Pitches 0 to 7 map to sprite0 through sprite7; any other value leaves the symbol empty.
         switch (pitch)
         {
             case 0:
-                _sprite = sprite0;
+                symbol = sprite0;
                 break;
             case 1:
-                _sprite = sprite1;
+                symbol = sprite1;
                 break;
             case 2:
-                _sprite = sprite2;
+                symbol = sprite2;
                 break;
             case 3:
-                _sprite = sprite3;
+                symbol = sprite3;
                 break;
             case 4:
-                _sprite = sprite4;
+                symbol = sprite4;
                 break;
             case 5:
-                _sprite = sprite5;
+                symbol = sprite5;
                 break;
             case 6:
-                _sprite = sprite6;
+                symbol = sprite6;
                 break;
             case 7:
-                _sprite = sprite7;
+                symbol = sprite7;
                 break;
         }
-        symbolSprite.sprite = _sprite;
+        symbolSprite.sprite = symbol;
     }
 
     protected void Update()
