@@ -21,7 +21,7 @@ public class SpeechBubble : CTBaseMonoBehavior
     public Sprite sprite6;
     public Sprite sprite7;
 
-    public float secondsToLive = 3;
+    public float secondsToLive = MAX_LIFESPAN;
 
     private void Start()
     {
