@@ -120,7 +120,6 @@ public class SpikedFloorTileObject : TileObject {
     }
 
     public void TestDamage(EntityObject entityObject) {
-        Vector2 v = (Vector2)entityObject.transform.position - (Vector2)transform.position;
         if(entityObject.transform.position.z > 0) {
             return;
         }

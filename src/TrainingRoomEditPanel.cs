@@ -14,7 +14,6 @@ public class TrainingRoomEditPanel : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Button btn = trainingRoomSaveButton.GetComponent<Button>();
         trainingRoomSaveButton.onClick.AddListener(TrainingRoomSaveButtonClick);
     }
 
