@@ -21,8 +21,7 @@ public class TimerTrigger : TriggerBase {
     }
     
     public override TriggerData ToData() {
-        TriggerData data = base.ToData();
-        return data;
+        return base.ToData();
     }
 
     public override void ParseData(TriggerData triggerData) {

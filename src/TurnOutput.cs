@@ -38,8 +38,7 @@ public class TurnOutput : OutputNeuron {
 
 
     public override NNetData.NeuronData ToData() {
-        NNetData.NeuronData data = base.ToData();
-        return data;
+        return base.ToData();
     }
 
     public override void ParseData(NNetData.NeuronData neuronData) {

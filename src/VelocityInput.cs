@@ -28,8 +28,7 @@ public class VelocityInput : InputNeuron {
 
     public override NeuronData ToData()
     {
-        NeuronData data = base.ToData();
-        return data;
+        return base.ToData();
     }
 
     public override void ParseData(NeuronData neuronData)
