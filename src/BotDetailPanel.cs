@@ -154,7 +154,7 @@ public class BotDetailPanel : MonoBehaviour
 	void Clear(){
         foreach( GameObject debugLine in this.debugLines ){
            	if( debugLine != null ){
-               	debugLine.gameObject.SetActive( false );
+               	debugLine.SetActive( false );
                	UnityEngine.Object.Destroy( debugLine );
 			}
 		}

@@ -60,7 +60,7 @@ public class BotNNetPanel : MonoBehaviour {
         }
         Clear();
         this.rectTransform = (RectTransform)this.neuronDisplayBoard.transform;
-        this.centerVector = (new Vector3(this.rectTransform.rect.width / 2, this.rectTransform.rect.height / 2));
+        this.centerVector = new Vector2(this.rectTransform.rect.width / 2, this.rectTransform.rect.height / 2);
         int outputNeuronCount = 0;
         int inputNeuronCount = 0;
         int hiddenNeuronCount = 0;

@@ -166,7 +166,6 @@ public class Eye : CTBaseMonoBehavior
         {
             this.currentlyObserved.Remove(observable);
         }
-        remList.Clear();
         // Returns the live list, not a copy: callers see later enter and exit changes, and editing
         // the list changes this eye's state.
         return this.currentlyObserved;

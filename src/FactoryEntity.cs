@@ -30,8 +30,7 @@ public class FactoryEntity : EntityObject
     {
         for (int i = 0; i < productsToBuildOnTrigger; i++)
         {
-            GameObject product = GameManager.instance.boardManager.AddEntity(productPrefabName, GetProductStartPosition());
-            EntityObject entityObject  = product.GetComponent<EntityObject>();
+            GameManager.instance.boardManager.AddEntity(productPrefabName, GetProductStartPosition());
         }
     }
 

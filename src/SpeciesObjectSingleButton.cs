@@ -48,11 +48,11 @@ public class SpeciesObjectSingleButton : MonoBehaviour
         this.speciesObject = _speciesObject;
         this.speciesListSelectScrollView = _speciesListSelectScrollView;
 
-        string s = speciesObject.id;
+        string speciesName = speciesObject.id;
         if(speciesListSelectScrollView.speceisObjectSingleButtonData != null) {
-            s = speciesListSelectScrollView.speceisObjectSingleButtonData.GetPrimaryButtonText(speciesObject);
+            speciesName = speciesListSelectScrollView.speceisObjectSingleButtonData.GetPrimaryButtonText(speciesObject);
         }
-        if (s == null) s = speciesObject.id;
-        speciesNameText.text = s;
+        if (speciesName == null) speciesName = speciesObject.id;
+        speciesNameText.text = speciesName;
     }
 }

@@ -34,8 +34,7 @@ public class TrainingRoomSingleButton : MonoBehaviour
     public void Setup(ChaosTrainerData.TrainingRoomBasicData _trainingRoomDataBasic, TrainingRoomListPanel _trainingRoomListPanel)
     {
         this.trainingRoomBasicData = _trainingRoomDataBasic;
-        Text t = text.GetComponent<Text>();
-        t.text = this.trainingRoomBasicData.name;
+        text.text = this.trainingRoomBasicData.name;
         this.trainingRoomListPanel = _trainingRoomListPanel;
     }
 
